@@ -1,0 +1,7 @@
+namespace SafetyLog.Consts;
+
+public enum AppState : ushort
+{
+    Init,
+    Ready,
+}

@@ -1,0 +1,10 @@
+namespace SafetyLog.Consts;
+
+public enum FsStatus : uint
+{
+    Undefine,
+    Init,
+    Ready,
+    Corrupt,
+    IoError,
+}

@@ -1,0 +1,9 @@
+namespace SafetyLog.Consts
+{
+    public enum PsconSelfTestState : byte
+    {
+        Undef,
+        Ok,
+        Error
+    }
+}

@@ -1,0 +1,11 @@
+namespace SafetyLog.Consts;
+
+public enum RuntimeState : ushort
+{
+    Init,
+    Config,
+    Run,
+    Pause,
+    Error,
+    Step,
+}

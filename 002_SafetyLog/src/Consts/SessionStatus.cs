@@ -1,0 +1,8 @@
+namespace SafetyLog.Consts
+{
+    public enum SessionStatus : byte
+    {
+        Save,
+        Lost,
+    }
+}

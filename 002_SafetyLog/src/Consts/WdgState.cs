@@ -1,0 +1,9 @@
+namespace SafetyLog.Consts
+{
+    public enum WdgState : byte
+    {
+        Fail,
+        Good,
+        Undef
+    }
+}

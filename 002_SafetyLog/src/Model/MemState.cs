@@ -1,0 +1,10 @@
+namespace SafetyLog.Model
+{
+    public enum MemState : byte
+    {
+        Undef,
+        Good,
+        Warning,
+        Fail
+    }
+}

@@ -1,0 +1,21 @@
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="EnumSchema")]
+public enum baseType {
+    
+    @byte,
+    
+    @sbyte,
+    
+    @ushort,
+    
+    @short,
+    
+    @int,
+    
+    @uint,
+    
+    @long,
+    
+    @ulong,
+}
