@@ -1,0 +1,5 @@
+namespace SafetyLog;
+
+public static class Functions
+{
+}
