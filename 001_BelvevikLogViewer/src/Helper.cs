@@ -32,7 +32,7 @@ namespace Belvevik.LogViewer
 
                 // Only the first data entry's key is checked; a null property, null Data or empty
                 // key clears the grid instead of showing an empty object.
-                if (string.IsNullOrEmpty(evt.SafetyDataProperty?.Data?[0].Key))
+                if (string.IsNullOrEmpty(evt.SafetyDataProperty?.Data?[0].Key as string))
                 {
                     _form.MsgTextGrid.SelectedObject = null;
                     return;

@@ -16,6 +16,7 @@ namespace Belvevik.LogViewer.Model
 		private static int _logBooksCount;
 
 		internal readonly List<LogBook> Books;
+		public const string PropertyBooks = nameof(Books);
 		internal readonly List<LogFile> Files;
 
 		private int _id;
@@ -325,7 +326,7 @@ namespace Belvevik.LogViewer.Model
 			// the full path is enough.
 			return string.IsNullOrEmpty(_mask) || Regex.IsMatch(fullPath, _mask);
 		}
-		public void AddBook(int index, LogBook src)
+		public void AddBook(int index = -1, LogBook src = null)
 		{
 			var book = new LogBook(this);
 			if (src != null)

@@ -8,20 +8,16 @@ using System.Threading.Tasks;
 using System;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System.IO;
-using Belvevik.LogViewer.Interface;
 using System.Security.Policy;
 using System.Linq;
 using String = System.String;
 using System.Windows.Forms;
-using Belvevik.LogViewer.Model.Plc;
-using Belvevik.LogViewer.View.Query;
 using System.Globalization;
 using System.ComponentModel;
 using Belvevik.LogViewer.View;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Xml;
-using Belvevik.LogViewer.View.Event;
 
 namespace Belvevik.LogViewer.Model
 {

@@ -3,7 +3,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 
 using Belvevik.LogViewer.View;
-using Belvevik.LogViewer.View.Utils;
 
 namespace Belvevik.LogViewer.Model {
 	/// <summary>

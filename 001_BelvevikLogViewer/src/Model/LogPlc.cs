@@ -18,6 +18,7 @@ namespace Belvevik.LogViewer.Model
 		private TimeOffset _offset;
 
 		public List<LogFile> Files {get;} = new List<LogFile>();
+		public const string PropertyFiles = nameof(Files);
 
 		public LogPlc(LogModel model, string path) : base(model)
 		{

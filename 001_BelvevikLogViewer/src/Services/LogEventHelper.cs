@@ -76,7 +76,7 @@ namespace Belvevik.LogViewer.Services {
 			return LogStdEvent.Create (stdRegex, index, date, file, text, filePosition, violationOrder, pri) ?? new LogEvent (index, date, file, text, filePosition, violationOrder, pri);
 		}
 
-		public static LogEventValueDataType ValueType (LogEventValueType type) {
+		public static LogEventValueDataType ValueType (this LogEventValueType type) {
 			switch (type) {
 			case LogEventValueType.Date:
 			case LogEventValueType.OriginalDate: return LogEventValueDataType.DateTime;

@@ -174,10 +174,7 @@ namespace Belvevik.LogViewer.View
 
 		public bool Visible
 		{
-			// A column of type Empty counts as visible only when it is wider than 17. Any other
-			// type counts as visible at any non-zero width.
-			get => ValueType != LogEventValueType.Empty && Width != 0 ||
-			       ValueType == LogEventValueType.Empty && Width > 17;
+			get => Width != 0;
 
 			set
 			{

@@ -7,7 +7,6 @@ using System.Windows.Forms.VisualStyles;
 
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Properties;
-using Belvevik.LogViewer.Model.Log;
 
 namespace Belvevik.LogViewer.View
 {

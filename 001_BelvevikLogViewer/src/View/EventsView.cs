@@ -297,7 +297,7 @@ namespace Belvevik.LogViewer.View
             var redraw = false;
             switch (e.PropertyName)
             {
-                case nameof(LogSource.Offset):
+                case nameof(LogPlc.Offset):
                     // An offset change recomputes every event, so the work runs on a pool thread
                     // behind a progress bar. _changeListEvents then hands the grid update back to
                     // the UI thread through Invoke.
@@ -309,9 +309,9 @@ namespace Belvevik.LogViewer.View
                         Helper.ProgressStop(_ => { _grid.Invalidate(); }, null);
                     });
                     return;
-                case nameof(LogSource.Name):
-                case nameof(LogSource.ForeColor):
-                case nameof(LogSource.BackColor):
+                case nameof(LogPlc.Name):
+                case nameof(LogPlc.ForeColor):
+                case nameof(LogPlc.BackColor):
                     redraw = true;
                     break;
             }
@@ -845,9 +845,9 @@ namespace Belvevik.LogViewer.View
             var sb = new StringBuilder();
 
             var grid = ActiveGrid;
-            foreach (var index in grid.SelectedIndices)
+            foreach (int index in grid.SelectedIndices)
             {
-                foreach (var column in grid.ColumnHeaderCollection)
+                foreach (ColumnData column in grid.ColumnHeaderCollection)
                 {
                     if (!column.Visible)
                         continue;

@@ -316,15 +316,15 @@ namespace Belvevik.LogViewer.View
 
             if (!_copyIsCut)
             {
-                if (_copyNode.NodeLog().IsCopyTo(dest.NodeLog()))
-                    dest = _copyNode.NodeLog().CopyTo(dest.NodeLog())?.Node;
+                if (_copyNode.NodeLog().IsCopyTo(dest.NodeLog(), dest.Nodes.Count))
+                    dest = _copyNode.NodeLog().CopyTo(dest.NodeLog(), dest.Nodes.Count)?.Node;
             }
             else if (_copyNode.NodeLog().IsMoveTo(dest.NodeLog()))
             {
                 TreeNode source = _copyNode;
                 _copyIsCut = false;
                 _copyNode = null;
-                dest = source.NodeLog().MoveTo(dest.NodeLog())?.Node;
+                dest = source.NodeLog().MoveTo(dest.NodeLog(), _endPosition(dest, source))?.Node;
             }
             _tree.SelectedNode = dest;
         }
@@ -628,12 +628,18 @@ namespace Belvevik.LogViewer.View
             // The selection only follows the pointer over valid targets; hovering the expander of
             // a valid target expands it, so deeper targets can be reached.
             if (!((e.Effect == DragDropEffects.Move && source.Parent != null && sNode.IsMoveTo(node.NodeLog())) ||
-                (e.Effect == DragDropEffects.Copy && sNode.IsCopyTo(node.NodeLog()))))
+                (e.Effect == DragDropEffects.Copy && sNode.IsCopyTo(node.NodeLog(), node.Nodes.Count))))
                 return;
             if (th.Location == TreeViewHitTestLocations.PlusMinus)
                 node.Expand();
             _tree.SelectedNode = node;
         }
+
+        /// <summary>
+        /// The position after the last child of dest, counted once the moved node has left its
+        /// parent.
+        /// </summary>
+        private static int _endPosition(TreeNode dest, TreeNode moved) => dest.Nodes.Count - (moved.Parent == dest ? 1 : 0);
 
         private static TreeNode _findNode(TreeNode node, NodeLogType findType)
         {
@@ -674,13 +680,13 @@ namespace Belvevik.LogViewer.View
                 switch (e.Effect)
                 {
                     case DragDropEffects.Copy:
-                        source = sNode.CopyTo(node.NodeLog())?.Node;
+                        source = sNode.CopyTo(node.NodeLog(), node.Nodes.Count)?.Node;
                         break;
 
                     case DragDropEffects.Move:
                         // The root node has no parent and is never moved.
                         if (source.Parent != null)
-                            source = sNode.MoveTo(node.NodeLog())?.Node;
+                            source = sNode.MoveTo(node.NodeLog(), _endPosition(node, source))?.Node;
                         break;
                 }
                 node.TreeView.SelectedNode = source;

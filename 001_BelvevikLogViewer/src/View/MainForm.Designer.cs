@@ -187,7 +187,6 @@ namespace Belvevik.LogViewer.View
       // 
       // _messageTextGrid
       // 
-      this._messageTextGrid.DisabledItemForeColor = System.Drawing.SystemColors.ControlText;
       resources.ApplyResources(this._messageTextGrid, "_messageTextGrid");
       this._messageTextGrid.Name = "_messageTextGrid";
       this._messageTextGrid.PropertySort = System.Windows.Forms.PropertySort.NoSort;

@@ -39,7 +39,7 @@ namespace Belvevik.LogViewer.View {
     /// Usage: Set the TreeView's StateImageList property to the returned ImageList.
     /// </summary>
     /// <returns>ImageList of state bitmaps</returns>
-    internal static ImageList AddTreeStateImages(this ImageList stateImageList, IEnumerable<System.Windows.Forms.VisualStyles.CheckBoxState> states) {
+    internal static ImageList AddTreeStateImages(this ImageList stateImageList, params System.Windows.Forms.VisualStyles.CheckBoxState[] states) {
       foreach(System.Windows.Forms.VisualStyles.CheckBoxState state in states) {
         // Each bitmap has the list's ImageSize and is drawn one pixel down. Images are appended in
         // the order of states, so a state's index is its position in states plus the count of

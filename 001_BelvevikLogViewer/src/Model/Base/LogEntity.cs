@@ -17,6 +17,8 @@ namespace Belvevik.LogViewer.Model.Base
 
       public Color BackColor => GetBackColor();
       public Color ForeColor => GetForeColor();
+      public const string PropertyForeColor = nameof(ForeColor);
+      public const string PropertyBackColor = nameof(BackColor);
 
       protected virtual Color GetBackColor()
          => this.Owner?.GetBackColor() ?? Color.Empty;

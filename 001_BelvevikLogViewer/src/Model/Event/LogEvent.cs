@@ -3,7 +3,7 @@ using Belvevik.LogViewer.Properties;
 using Belvevik.LogViewer.Services;
 using System;
 using System.Text.RegularExpressions;
-using LogEventType = Belvevik.LogViewer.LogEventValueType;
+using LogEventType = Belvevik.LogViewer.Model.Event.LogEventValueType;
 
 namespace Belvevik.LogViewer.Model.Event
 {

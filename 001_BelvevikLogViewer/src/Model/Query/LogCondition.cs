@@ -29,6 +29,12 @@ namespace Belvevik.LogViewer.Model.Query
 
         private Func<LogEvent, bool> _isValue;
 
+        public const string PropertyConditions = nameof(Conditions);
+        public const string PropertyUpdateValueType = nameof(UpdateValueType);
+        public const string PropertyName = nameof(Name);
+        public const string PropertyBasePoint = nameof(LogModel.BasePoint);
+        public const string PropertyOffset = nameof(LogPlc.Offset);
+
         static LogCondition()
         {
             var intTypes = Array.ConvertAll((ConditionInt[]) Enum.GetValues(typeof(ConditionInt)), x => (ConditionType) x);

@@ -30,7 +30,7 @@ namespace Belvevik.LogViewer.Model.Query
             return this as LogQuery ?? Owner as LogQuery ?? ((LogConditions) Owner).GetQuery();
         }
 
-        public void AddCondition(int index, LogCondition sourceCondition)
+        public void AddCondition(int index = -1, LogCondition sourceCondition = null)
         {
             var cond = new LogCondition(this);
             if (sourceCondition != null)

@@ -13,6 +13,7 @@ namespace Belvevik.LogViewer.Model.Query
         private string _name;
 
         public readonly List<LogQuery> Queries = new List<LogQuery>();
+        public const string PropertyQueries = nameof(Queries);
 
         public LogQueries(LogEntity owner) : base(owner)
         {
@@ -61,7 +62,7 @@ namespace Belvevik.LogViewer.Model.Query
         }
         #endregion
 
-        public LogQuery AddQuery(int index, LogQuery src)
+        public LogQuery AddQuery(int index = -1, LogQuery src = null)
         {
             var q = new LogQuery(this);
             if (src != null)

@@ -47,7 +47,7 @@ namespace Belvevik.LogViewer.View.Node
             {
                 // Picks the property editor by the data type of the value; any type not listed
                 // falls back to the string editor.
-                switch (ValueType(Condition.ValueType))
+                switch (Condition.ValueType.ValueType())
                 {
                     case Model.Event.LogEventValueDataType.DateTime:
                         return new Property.NodeConditionDatePropertyView(this);

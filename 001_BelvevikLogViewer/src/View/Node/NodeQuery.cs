@@ -5,7 +5,6 @@ using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Base;
 using Belvevik.LogViewer.Model.Query;
 using Belvevik.LogViewer.View.Property;
-using Belvevik.LogViewer.View.Utils;
 
 namespace Belvevik.LogViewer.View.Node {
 	/// <summary>
