@@ -56,8 +56,13 @@ namespace Belvevik.LogViewer.View
 		}
 		private void _autoResizeColumns(ColumnHeaderAutoResizeStyle style)
 		{
+			// With no rows the header text is measured here: Mono measures an empty virtual list
+			// through its items, which throws.
 			foreach (var col in Columns.Cast<ColumnData>().Where(col => col.Visible))
-				col.AutoResize(style);
+				if (style == ColumnHeaderAutoResizeStyle.HeaderSize)
+					col.Width = TextRenderer.MeasureText(col.Text, Font).Width + 15;
+				else
+					col.AutoResize(style);
 		}
 
 		internal void SetCloneColumns(ColumnData[] cols)
