@@ -284,6 +284,7 @@ namespace Belvevik.LogViewer.View
       // 
       this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
       resources.ApplyResources(this.aboutToolStripMenuItem, "aboutToolStripMenuItem");
+      this.aboutToolStripMenuItem.Click += new System.EventHandler(this.AboutToolStripMenuItem_Click);
       // 
       // _menuLanguage
       // 

@@ -47,6 +47,11 @@ namespace Belvevik.LogViewer.View
       Close();
     }
 
+    private void AboutToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+      MessageBox.Show($"{Application.ProductName} {Application.ProductVersion}", Text);
+    }
+
     private void _setLargeIcons(object sender, EventArgs e)
     {
       // The checked state is toggled by hand, and both views receive the new value.
