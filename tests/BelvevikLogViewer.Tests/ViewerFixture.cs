@@ -1,8 +1,11 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
+using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.View;
 using Xunit;
 
@@ -54,6 +57,45 @@ namespace BelvevikLogViewer.Tests
                 Assert.True(DateTime.Now < until, "timed out");
                 Thread.Sleep(20);
             }
+        }
+
+        /// <summary>
+        /// The sources tree node reached through the captions of its path from the top.
+        /// </summary>
+        public TreeNode Node(params string[] path) => Ui(() =>
+        {
+            var nodes = Field<TreeView>(Form.LogsView, "_tree").Nodes;
+            TreeNode node = null;
+            foreach (var text in path)
+                nodes = (node = nodes.Cast<TreeNode>().First(n => n.NodeLog().Text == text)).Nodes;
+            return node;
+        });
+
+        /// <summary>
+        /// Sets up folders of logs as PLCs, with the files that the contents name, and checks
+        /// them into the root book; the PLCs of earlier tests are removed first.
+        /// </summary>
+        public string[] AddPlcs(params (string File, string Text)[][] plcs)
+        {
+            Ui(() => Helper.LogModel.Plcs.ToList().ForEach(plc => Helper.LogModel.RemovePlc(plc)));
+            var dirs = plcs.Select(files =>
+            {
+                var dir = Path.Combine(Path.GetTempPath(), "plc" + Guid.NewGuid().ToString("N").Substring(0, 8));
+                Directory.CreateDirectory(dir);
+                foreach (var (file, text) in files)
+                    File.WriteAllText(Path.Combine(dir, file), text);
+                return dir;
+            }).ToArray();
+            Ui(() => { foreach (var dir in dirs) Helper.LogModel.AddPlc(dir, -1); });
+            Ui(() => Node("Sources").NodeLog().Checked = true);
+            Ui(() => Node("Books").NodeLog().Checked = true);
+            return dirs;
+        }
+
+        public LogEvent[] Events(int count)
+        {
+            WaitFor(() => Helper.LogModel.Events.Events?.Length == count);
+            return Helper.LogModel.Events.Events;
         }
 
         public static T Field<T>(object owner, string name) =>

@@ -349,7 +349,7 @@ namespace Belvevik.LogViewer.View
                 {
                     _grid.Values = events;
                     _restoreCurrent();
-                }), data.Events);
+                }), (object)data.Events);
             else
             {
                 _grid.Values = data.Events;
