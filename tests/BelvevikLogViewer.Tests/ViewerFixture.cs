@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -73,17 +74,20 @@ namespace BelvevikLogViewer.Tests
 
         /// <summary>
         /// Sets up folders of logs as PLCs, with the files that the contents name, and checks
-        /// them into the root book; the PLCs of earlier tests are removed first.
+        /// them into the root book; the PLCs of earlier tests are unchecked and removed first, as
+        /// the sources tree removes them.
         /// </summary>
-        public string[] AddPlcs(params (string File, string Text)[][] plcs)
+        public string[] AddPlcs(params (string File, object Content)[][] plcs)
         {
+            Ui(() => Node("Sources").NodeLog().Checked = false);
+            WaitFor(() => !Helper.LogModel.Events.Exists);
             Ui(() => Helper.LogModel.Plcs.ToList().ForEach(plc => Helper.LogModel.RemovePlc(plc)));
             var dirs = plcs.Select(files =>
             {
                 var dir = Path.Combine(Path.GetTempPath(), "plc" + Guid.NewGuid().ToString("N").Substring(0, 8));
                 Directory.CreateDirectory(dir);
-                foreach (var (file, text) in files)
-                    File.WriteAllText(Path.Combine(dir, file), text);
+                foreach (var (file, content) in files)
+                    File.WriteAllBytes(Path.Combine(dir, file), content as byte[] ?? Encoding.ASCII.GetBytes((string)content));
                 return dir;
             }).ToArray();
             Ui(() => { foreach (var dir in dirs) Helper.LogModel.AddPlc(dir, -1); });
