@@ -80,7 +80,6 @@ namespace BelvevikLogViewer.Tests
         public string[] AddPlcs(params (string File, object Content)[][] plcs)
         {
             Ui(() => Node("Sources").NodeLog().Checked = false);
-            WaitFor(() => !Helper.LogModel.Events.Exists);
             Ui(() => Helper.LogModel.Plcs.ToList().ForEach(plc => Helper.LogModel.RemovePlc(plc)));
             var dirs = plcs.Select(files =>
             {
@@ -98,7 +97,8 @@ namespace BelvevikLogViewer.Tests
 
         public LogEvent[] Events(int count)
         {
-            WaitFor(() => Helper.LogModel.Events.Events?.Length == count);
+            WaitFor(() => Helper.LogModel.Events.Events?.Length == count
+                && Helper.LogModel.Events.Events.All(e => Helper.LogModel.Plcs.Contains(e.File.Plc)));
             return Helper.LogModel.Events.Events;
         }
 
