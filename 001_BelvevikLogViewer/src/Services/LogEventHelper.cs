@@ -19,11 +19,11 @@ namespace Belvevik.LogViewer.Services {
 		}
 
 		public static int CmpDate (LogEvent @event, DateTime value) {
-			return DateTime.Compare (@event.DateMessage, value);
+			return DateTime.Compare (((LogPlc) @event.File.Owner).Offset.UpdateDate (@event.DateMessage), value);
 		}
 
 		public static int CmpOriginalDate (LogEvent @event, DateTime value) {
-			return DateTime.Compare (((LogPlc) @event.File.Owner).Offset.UpdateDate (@event.DateMessage), value);
+			return DateTime.Compare (@event.DateMessage, value);
 		}
 
 		public static int CmpRefTime (LogEvent @event, TimeSpan value) {

@@ -43,8 +43,7 @@ namespace Belvevik.LogViewer.Model.Event
                   break;
 
                case LogEventType.State:
-                  // State is returned here as a string, while the base indexer returns it as an
-                  // int.
+                  // State is returned as a string, as the base indexer returns it.
                   rc = State.ToString();
                   break;
 
@@ -174,7 +173,7 @@ namespace Belvevik.LogViewer.Model.Event
                case LogEventType.BookName:
                   return File.FirstBook?.Path ?? "";
                case LogEventType.State:
-                  return State;
+                  return State.ToString();
             }
 
             // Value types this class does not handle give null.

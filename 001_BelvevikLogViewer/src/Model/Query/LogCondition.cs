@@ -492,7 +492,8 @@ namespace Belvevik.LogViewer.Model.Query
                 LogEventValueType.Text => LogEventHelper.CmpText,
                 LogEventValueType.Mnemonics => LogEventHelper.CmpText,
                 LogEventValueType.Task => LogEventHelper.CmpTask,
-                _ => null,
+                // State, SafetyEventCode and SafetyRawData compare the text that the event shows.
+                _ => (logEvent, text) => CultureInfo.CurrentCulture.CompareInfo.Compare(logEvent[_valueType] as string ?? string.Empty, text, CompareOptions.IgnoreCase),
             };
             switch (_conditionType)
             {

@@ -231,10 +231,9 @@ namespace Belvevik.LogViewer.Model.Query
       }
 
       /// <summary>
-      /// async void: callers cannot await this method, and IsDirty stays true until the filter
-      /// finishes.
+      /// The returned task ends with the filter, and IsDirty stays true until then.
       /// </summary>
-      public async void Filtering()
+      public async Task Filtering()
       {
          if ( IsDirty == false )
             return;
