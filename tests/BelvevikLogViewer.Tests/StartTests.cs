@@ -1,5 +1,9 @@
+using System;
+using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
+using Belvevik.LogViewer.Properties;
+using Belvevik.LogViewer.View;
 using Belvevik.LogViewer.View.Node;
 using Xunit;
 
@@ -20,6 +24,19 @@ namespace BelvevikLogViewer.Tests
             var tree = ViewerFixture.Field<TreeView>(_viewer.Form.LogsView, "_tree");
             Assert.Same(Helper.LogModel, _viewer.Ui(() => ((NodeLog)tree.Nodes[0].Tag).Log));
             Assert.Equal("&File", _viewer.Ui(() => _viewer.Form.MainMenuStrip.Items[0].Text));
+        }
+
+        [Fact]
+        public void LanguageSwitchesToRussianAndBack()
+        {
+            void Click(string handler) => _viewer.Ui(() => typeof(MainForm)
+                .GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(_viewer.Form, new object[] { null, EventArgs.Empty }));
+
+            Click("MenuRussian_Click");
+            Assert.Equal(("&Файл", "Источники"), _viewer.Ui(() => (_viewer.Form.MainMenuStrip.Items[0].Text, Resources.LP_Sources)));
+            Click("MenuEnglish_Click");
+            Assert.Equal(("&File", "Sources"), _viewer.Ui(() => (_viewer.Form.MainMenuStrip.Items[0].Text, Resources.LP_Sources)));
         }
     }
 }
