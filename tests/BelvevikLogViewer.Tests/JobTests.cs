@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
+using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Event.Safety;
 using Belvevik.LogViewer.View;
@@ -57,8 +58,9 @@ namespace BelvevikLogViewer.Tests
             var data = _viewer.Ui(() => ((SafetyDataProperty)_viewer.Form.MsgTextGrid.SelectedObject).Data);
             Assert.Equal(("Module id", (object)2u), (data[0].Key, data[0].Value));
 
-            var fileNode = _viewer.Ui(() => _viewer.Node("Books").Nodes[0]);
-            while (!(fileNode.Tag is NodeFile)) fileNode = _viewer.Ui(() => fileNode.Nodes[0]);
+            TreeNode Find(TreeNodeCollection nodes) => nodes.Cast<TreeNode>()
+                .Select(n => n.Tag is NodeFile file && file.File == events[0].File ? n : Find(n.Nodes)).FirstOrDefault(n => n != null);
+            var fileNode = _viewer.Ui(() => Find(_viewer.Node("Books").Nodes));
             _viewer.Ui(() => ViewerFixture.Field<TreeView>(_viewer.Form.LogsView, "_tree").SelectedNode = fileNode);
             var safety = _viewer.Ui(() => ((NodeFilePropertyView)_viewer.Form.LogsView.PropertyObject).Safety);
             Assert.Equal("2.4.1", safety.PlsStatus.FirmwareVersion);
@@ -70,7 +72,7 @@ namespace BelvevikLogViewer.Tests
                 typeof(LogsView).GetMethod("_prop_PropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(_viewer.Form.LogsView, new object[] { null, new PropertyValueChangedEventArgs(new ModuleTypeItem(), "Dio") });
             });
-            _viewer.WaitFor(() => ((LogSafetyEvent)Helper.LogModel.Events.Events[0]).Data is UndefinedData);
+            _viewer.WaitFor(() => ViewerFixture.Field<LogEventsDescription>(Helper.LogModel, "_indexedEvents").Events?.OfType<LogSafetyEvent>().FirstOrDefault()?.Data is UndefinedData);
         }
 
         /// <summary>

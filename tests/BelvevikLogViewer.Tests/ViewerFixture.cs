@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -6,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
+using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.View;
 using Xunit;
@@ -23,6 +25,7 @@ namespace BelvevikLogViewer.Tests
     public sealed class ViewerFixture
     {
         public readonly MainForm Form;
+        private LogPlc[] _plcs;
 
         public ViewerFixture()
         {
@@ -53,10 +56,11 @@ namespace BelvevikLogViewer.Tests
         public void WaitFor(Func<bool> condition)
         {
             var until = DateTime.Now.AddSeconds(60);
-            while (!Ui(() => condition() && !Form.Progress.Visible))
+            // The model's work ends a little after its progress view closes.
+            for (var held = 0; held < 2; held = Ui(() => condition() && !Form.Progress.Visible) ? held + 1 : 0)
             {
                 Assert.True(DateTime.Now < until, "timed out");
-                Thread.Sleep(20);
+                Thread.Sleep(300);
             }
         }
 
@@ -74,13 +78,11 @@ namespace BelvevikLogViewer.Tests
 
         /// <summary>
         /// Sets up folders of logs as PLCs, with the files that the contents name, and checks
-        /// them into the root book; the PLCs of earlier tests are unchecked and removed first, as
-        /// the sources tree removes them.
+        /// them into the root book beside the PLCs of earlier tests.
         /// </summary>
         public string[] AddPlcs(params (string File, object Content)[][] plcs)
         {
-            Ui(() => Node("Sources").NodeLog().Checked = false);
-            Ui(() => Helper.LogModel.Plcs.ToList().ForEach(plc => Helper.LogModel.RemovePlc(plc)));
+            WaitFor(() => true);
             var dirs = plcs.Select(files =>
             {
                 var dir = Path.Combine(Path.GetTempPath(), "plc" + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -90,16 +92,21 @@ namespace BelvevikLogViewer.Tests
                 return dir;
             }).ToArray();
             Ui(() => { foreach (var dir in dirs) Helper.LogModel.AddPlc(dir, -1); });
+            _plcs = Ui(() => Helper.LogModel.Plcs.Where(plc => dirs.Contains(plc.LogPath.FullPath.TrimEnd('/'))).ToArray());
             Ui(() => Node("Sources").NodeLog().Checked = true);
+            // Files that join a checked book are parsed at once; the model runs one task at a time.
+            WaitFor(() => true);
             Ui(() => Node("Books").NodeLog().Checked = true);
             return dirs;
         }
 
         public LogEvent[] Events(int count)
         {
-            WaitFor(() => Helper.LogModel.Events.Events?.Length == count
-                && Helper.LogModel.Events.Events.All(e => Helper.LogModel.Plcs.Contains(e.File.Plc)));
-            return Helper.LogModel.Events.Events;
+            // The field is read, as the getter would index the events again beside the model's task.
+            LogEvent[] Indexed() => Field<LogEventsDescription>(Helper.LogModel, "_indexedEvents").Events;
+            LogEvent[] Current() => Indexed()?.Where(e => _plcs.Contains(e.File.Plc)).ToArray();
+            WaitFor(() => Current()?.Length == count);
+            return Current();
         }
 
         public static T Field<T>(object owner, string name) =>
