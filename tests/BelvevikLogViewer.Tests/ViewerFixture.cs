@@ -51,13 +51,15 @@ namespace BelvevikLogViewer.Tests
         public void Ui(Action action) => Form.Invoke(action);
 
         /// <summary>
-        /// Waits until the condition, read on the UI thread, holds and the progress view is idle.
+        /// Waits until the condition, read on the UI thread, holds and the model has no files
+        /// waiting and no progress shown.
         /// </summary>
         public void WaitFor(Func<bool> condition)
         {
             var until = DateTime.Now.AddSeconds(60);
             // The model's work ends a little after its progress view closes.
-            for (var held = 0; held < 2; held = Ui(() => condition() && !Form.Progress.Visible) ? held + 1 : 0)
+            for (var held = 0; held < 2; held = Ui(() => condition() && !Form.Progress.Visible
+                     && Field<List<LogFile>[]>(Helper.LogModel, "_changedFiles").All(files => files == null)) ? held + 1 : 0)
             {
                 Assert.True(DateTime.Now < until, "timed out");
                 Thread.Sleep(300);
