@@ -82,7 +82,7 @@ namespace BelvevikLogViewer.Tests
         /// Sets up folders of logs as PLCs, with the files that the contents name, and checks
         /// them into the root book beside the PLCs of earlier tests.
         /// </summary>
-        public string[] AddPlcs(params (string File, object Content)[][] plcs)
+        public void AddPlcs(params (string File, object Content)[][] plcs)
         {
             WaitFor(() => true);
             var dirs = plcs.Select(files =>
@@ -96,10 +96,10 @@ namespace BelvevikLogViewer.Tests
             Ui(() => { foreach (var dir in dirs) Helper.LogModel.AddPlc(dir, -1); });
             _plcs = Ui(() => Helper.LogModel.Plcs.Where(plc => dirs.Contains(plc.LogPath.FullPath.TrimEnd('/'))).ToArray());
             Ui(() => Node("Sources").NodeLog().Checked = true);
-            // Files that join a checked book are parsed at once; the model runs one task at a time.
+            // Files that join a checked book are parsed at once; a file queued while that task runs
+            // can be lost, so the next check waits for it.
             WaitFor(() => true);
             Ui(() => Node("Books").NodeLog().Checked = true);
-            return dirs;
         }
 
         public LogEvent[] Events(int count)
