@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Model;
@@ -37,6 +38,58 @@ namespace BelvevikLogViewer.Tests
                 events.Select(e => e.Priority).ToArray());
             Assert.Equal(new DateTime(2026, 12, 14, 10, 0, 0, 500), events[0][LogEventValueType.Date]);
             Assert.Equal(("Motion", 17, "3"), (events[2].Task, events[2].Error, events[2][LogEventValueType.State]));
+        }
+
+        [Fact]
+        public void SafetyLogIsDecodedIntoRowsStatusAndMessageData()
+        {
+            _viewer.AddPlcs(new (string, object)[] { ("safety.bin", SafetyLogTests.MakeLog().ToArray()) });
+
+            var events = _viewer.Events(5).Cast<LogSafetyEvent>().ToArray();
+            Assert.Equal(new[] { "IDENT", "STATE_REQ", "STATE", "STATE", "CHANNELS" }, events.Select(e => e[LogEventValueType.Mnemonics]));
+            Assert.Equal("Module identification", events[0].Text);
+            Assert.Equal(("0x0010", "00030302 00050009 00000000"), ((string)events[3][LogEventValueType.SafetyEventCode],
+                ((string)events[3][LogEventValueType.SafetyRawData]).Substring(0, 26)));
+            Assert.Equal((LogPriority.Error, 0x0102_0005, "3 Lost"), (events[3].Priority, events[3].Error, events[1].Task));
+
+            // The selected event's decoded data reaches the message grid.
+            Assert.Equal("Module id", _viewer.Ui(() =>
+            {
+                Helper.PropertyObject = new LogEvtProperties(events[0]);
+                return ((SafetyDataProperty)_viewer.Form.MsgTextGrid.SelectedObject).Data[0].Key;
+            }));
+
+            // The file's node in the books shows the PLC status and takes another module type.
+            var view = _viewer.Ui(() =>
+            {
+                var tree = ViewerFixture.Field<TreeView>(_viewer.Form.LogsView, "_tree");
+                TreeNode Find(TreeNode node) => (node.NodeLog() as NodeFile)?.File == events[0].File ? node
+                    : node.Nodes.Cast<TreeNode>().Select(Find).FirstOrDefault(n => n != null);
+                tree.SelectedNode = Find(_viewer.Node("Books"));
+                return (NodeFilePropertyView)_viewer.Form.LogsView.PropertyObject;
+            });
+            Assert.Equal(("2.4.1", "Dio (0x0002)"), (view.Safety.PlsStatus.FirmwareVersion, view.Safety.ModuleType));
+
+            _viewer.Ui(() =>
+            {
+                view.Safety.ModuleType = "Cpu";
+                typeof(LogsView).GetMethod("_prop_PropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(_viewer.Form.LogsView, new object[] { null, new PropertyValueChangedEventArgs(new ChangedItem("ModuleType"), "Dio") });
+            });
+            _viewer.WaitFor(() => !ViewerFixture.Field<LogEventsDescription>(Helper.LogModel, "_indexedEvents").Events.Contains(events[4]));
+            Assert.Equal(("Channel states", "Channel mask"), ((string)events[4].Data[0].Key, (string)((LogSafetyEvent)_viewer.Events(5)[4]).Data[0].Key));
+        }
+
+        private sealed class ChangedItem : GridItem
+        {
+            public ChangedItem(string label) => Label = label;
+            public override string Label { get; }
+            public override GridItemCollection GridItems => null;
+            public override GridItemType GridItemType => GridItemType.Property;
+            public override GridItem Parent => null;
+            public override System.ComponentModel.PropertyDescriptor PropertyDescriptor => null;
+            public override object Value => null;
+            public override bool Select() => false;
         }
     }
 }

@@ -96,8 +96,8 @@ namespace BelvevikLogViewer.Tests
             Ui(() => { foreach (var dir in dirs) Helper.LogModel.AddPlc(dir, -1); });
             _plcs = Ui(() => Helper.LogModel.Plcs.Where(plc => dirs.Contains(plc.LogPath.FullPath.TrimEnd('/'))).ToArray());
             Ui(() => Node("Sources").NodeLog().Checked = true);
-            // Files that join a checked book are parsed at once; a file queued while that task runs
-            // can be lost, so the next check waits for it.
+            // The progress view disables the tree while the model works, so the next check waits
+            // for the model as a user would.
             WaitFor(() => true);
             Ui(() => Node("Books").NodeLog().Checked = true);
         }

@@ -57,6 +57,9 @@ namespace Belvevik.LogViewer.View
       _eventsView.ToolsPanelChanged += _toolsPanelChanged;
 
       FormClosed += MainForm_FormClosed;
+      // The hidden progress view gets its window on the UI thread, so the worker threads' Start
+      // and Stop marshal to it; under Mono the first Start would create it on a worker thread.
+      Load += (_, _) => _ = Progress.Handle;
     }
 
     internal EventsView EventsView => _eventsView;
