@@ -85,7 +85,11 @@ namespace Belvevik.LogViewer.View
 				});
 			}
 			if (cols != null)
-				Columns.AddRange((from col in cols select (ColumnHeader)col.Clone()).ToArray());
+				// Mono keeps an automatic width as -1 and measures it through the items, which an
+				// empty virtual list cannot do; such a column gets a width here and is measured
+				// again below.
+				Columns.AddRange((from col in cols select (ColumnHeader)col.Clone())
+					.Select(col => { col.Width = col.Width < 0 ? MinWidthColumnState : col.Width; return col; }).ToArray());
 			VirtualListSize = Owner._values?.Length ?? 0;
 			_autoResizeColumns(VirtualListSize > 0 ? ColumnHeaderAutoResizeStyle.ColumnContent : ColumnHeaderAutoResizeStyle.HeaderSize);
 			Invalidate(ClientRectangle);

@@ -692,7 +692,6 @@ namespace Belvevik.LogViewer.View
 
                     // Создаем закладку
                     page = new TabPage(query.Name) {Tag = query};
-                    _tab.TabPages.Add(page);
 
                     var grid = new EventsGrid
                     {
@@ -706,6 +705,9 @@ namespace Belvevik.LogViewer.View
                     grid.Enter += Grid_Enter;
                     grid.Leave += Grid_Leave;
                     page.Controls.Add(grid);
+                    // The page holds its grid before it joins the tabs, since Mono selects a first
+                    // page as it is added and Tab_Selecting reads the grid.
+                    _tab.TabPages.Add(page);
                     query.PropertyChange += Query_PropertyChange;
 
                     var columns = query.Columns;

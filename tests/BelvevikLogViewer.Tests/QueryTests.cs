@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Belvevik.LogViewer;
+using Belvevik.LogViewer.Model;
+using Belvevik.LogViewer.Model.Event;
+using Belvevik.LogViewer.Model.Query;
+using Belvevik.LogViewer.View;
+using Belvevik.LogViewer.View.Node;
+using Xunit;
+
+namespace BelvevikLogViewer.Tests
+{
+    [Collection("Viewer")]
+    public class QueryTests
+    {
+        private readonly ViewerFixture _viewer;
+
+        public QueryTests(ViewerFixture viewer) => _viewer = viewer;
+
+        /// <summary>
+        /// Event i of a StdLogger file comes i seconds after 10:00, with priority E, W, I in turn,
+        /// state i % 10, error i % 20 and the text "event i".
+        /// </summary>
+        private static string StdLog(int count) => string.Concat(Enumerable.Range(0, count).Select(i =>
+            $"14.12.2026 10:{i / 60:00}:{i % 60:00}.000 [{"EWI"[i % 3]}] Cmp=Task, C={i % 10}, E={i % 20} M=\"event {i}\"\n"));
+
+        private static LogCondition Add(LogConditions owner, LogEventValueType type, ConditionType condition, object value)
+        {
+            owner.AddCondition();
+            var added = owner.Conditions[owner.Conditions.Count - 1];
+            added.ValueType = type;
+            added.ConditionType = condition;
+            added.Value = value;
+            return added;
+        }
+
+        [Fact]
+        public void CheckedQueryShowsTheEventsItsConditionsMatchInItsTab()
+        {
+            _viewer.AddPlcs(new (string, object)[] { ("StdLogger.log", StdLog(150)) });
+            var plc = _viewer.Events(150)[0].File.Plc;
+            var start = new DateTime(2026, 12, 14, 11, 0, 0);
+            _viewer.Ui(() => plc.Offset = new TimeOffset { Value = TimeSpan.FromHours(1) });
+            Assert.Equal(start, _viewer.Events(150)[0].DateWithOffset);
+            _viewer.Ui(() => Helper.LogModel.BasePoint = start);
+
+            // Levels: the PLC, then OR'ed conditions, each AND'ed with the OR of its own children.
+            var query = _viewer.Ui(() =>
+            {
+                var created = Helper.LogModel.Queries.AddQuery();
+                var ownPlc = Add(created, LogEventValueType.PlcName, ConditionType.Equal, plc.Name);
+                var errors = Add(ownPlc, LogEventValueType.Priority, ConditionType.Equal, LogPriority.Error);
+                Add(errors, LogEventValueType.Error, ConditionType.Less, 10);
+                Add(errors, LogEventValueType.State, ConditionType.Equal, "7");
+                var late = Add(ownPlc, LogEventValueType.Date, ConditionType.NotLess, start.AddMinutes(2));
+                var ordered = Add(late, LogEventValueType.ViolationOrder, ConditionType.Equal, false);
+                Add(ordered, LogEventValueType.RefTime, ConditionType.Less, TimeSpan.FromSeconds(125));
+                Add(ordered, LogEventValueType.Text, ConditionType.Contains, "14");
+                Add(ownPlc, LogEventValueType.OriginalDate, ConditionType.Less, start.AddHours(-1).AddSeconds(3));
+                return created;
+            });
+            _viewer.Ui(() => _viewer.Node("Queries").Nodes.Cast<TreeNode>().Last().NodeLog().Checked = true);
+
+            LogEvent[] Tab() => ViewerFixture.Field<TabControl>(_viewer.Form.EventsView, "_tab").TabPages.Cast<TabPage>()
+                .Where(page => page.Tag == query).Select(page => ((EventsGrid)page.Controls[0]).Values).FirstOrDefault();
+            _viewer.WaitFor(() => !query.IsDirty && Tab() != null);
+            var expected = Enumerable.Range(0, 150)
+                .Where(i => i % 3 == 0 && (i % 20 < 10 || i % 10 == 7) || i >= 120 && (i < 125 || i >= 140) || i < 3);
+            Assert.Equal(expected.Select(i => $"event {i}"), _viewer.Ui(Tab).Select(e => e.Text));
+        }
+    }
+}
