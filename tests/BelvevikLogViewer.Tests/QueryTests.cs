@@ -70,5 +70,36 @@ namespace BelvevikLogViewer.Tests
                 .Where(i => i % 3 == 0 && (i % 20 < 10 || i % 10 == 7) || i >= 120 && (i < 125 || i >= 140) || i < 3);
             Assert.Equal(expected.Select(i => $"event {i}"), _viewer.Ui(Tab).Select(e => e.Text));
         }
+
+        [Fact]
+        public void EveryConditionTheEditorOffersFiltersAndTextTypesCompareTheirShownText()
+        {
+            _viewer.AddPlcs(new (string, object)[]
+            {
+                ("StdLogger.log", StdLog(3)), ("Messages.log", "14.12.2026 09:00:00.000 [E] boot\n"),
+                ("safety.bin", SafetyLogTests.MakeLog().ToArray()),
+            });
+            var events = _viewer.Events(9);
+            string[] Matches(LogCondition condition) => condition.FilteringAsync(events).Result.Select(e => e.Text).ToArray();
+
+            var offered = _viewer.Ui(() =>
+            {
+                var condition = Add(Helper.LogModel.Queries.AddQuery(), LogEventValueType.Text, ConditionType.Contains, "1");
+                foreach (LogEventValueType type in Enum.GetValues(typeof(LogEventValueType)))
+                    foreach (ConditionType conditionType in Enum.GetValues(typeof(ConditionType)))
+                    {
+                        condition.ValueType = type;
+                        condition.ConditionType = conditionType;
+                        condition.Value = condition.Value is string ? "1" : condition.Value;
+                        Matches(condition);
+                    }
+                return condition;
+            });
+
+            Assert.Equal(new[] { "event 1" }, _viewer.Ui(() => Matches(Add(offered, LogEventValueType.State, ConditionType.Equal, "1"))));
+            Assert.Equal(new[] { "boot", "event 0" }, _viewer.Ui(() => Matches(Add(offered, LogEventValueType.State, ConditionType.Less, "1"))));
+            Assert.Equal(2, _viewer.Ui(() => Matches(Add(offered, LogEventValueType.SafetyEventCode, ConditionType.Equal, "0x0010"))).Length);
+            Assert.Single(_viewer.Ui(() => Matches(Add(offered, LogEventValueType.SafetyRawData, ConditionType.Greater, "00030302"))));
+        }
     }
 }
