@@ -80,6 +80,24 @@ namespace BelvevikLogViewer.Tests
             Assert.Equal(("Channel states", "Channel mask"), ((string)events[4].Data[0].Key, (string)((LogSafetyEvent)_viewer.Events(5)[4]).Data[0].Key));
         }
 
+        [Fact]
+        public void OffsetShiftsAPlcsDatesAndMergeOrderAndTheBasePointSetsRefTime()
+        {
+            _viewer.AddPlcs(
+                new (string, object)[] { ("Messages.log", "14.12.2026 12:00:01.000 [I] a1\n14.12.2026 12:00:03.000 [I] a2\n") },
+                new (string, object)[] { ("Messages.log", "14.12.2026 12:00:02.000 [I] b1\n") });
+            var plc = _viewer.Events(3)[1].File.Plc;
+
+            _viewer.Ui(() => plc.Offset = new TimeOffset { Value = TimeSpan.FromSeconds(-2) });
+            var events = _viewer.Events(3);
+            Assert.Equal(new[] { "b1", "a1", "a2" }, events.Select(e => e.Text));
+            Assert.Equal((new DateTime(2026, 12, 14, 12, 0, 0), new DateTime(2026, 12, 14, 12, 0, 2)),
+                (events[0][LogEventValueType.Date], events[0][LogEventValueType.OriginalDate]));
+
+            _viewer.Ui(() => Helper.LogModel.BasePoint = events[1].DateWithOffset);
+            Assert.Equal(new[] { TimeSpan.FromSeconds(-1), TimeSpan.Zero, TimeSpan.FromSeconds(2) }, events.Select(e => e.RefTime));
+        }
+
         private sealed class ChangedItem : GridItem
         {
             public ChangedItem(string label) => Label = label;
