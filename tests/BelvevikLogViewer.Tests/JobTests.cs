@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
+using Belvevik.LogViewer.Properties;
 using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Event.Safety;
@@ -96,6 +97,45 @@ namespace BelvevikLogViewer.Tests
 
             _viewer.Ui(() => Helper.LogModel.BasePoint = events[1].DateWithOffset);
             Assert.Equal(new[] { TimeSpan.FromSeconds(-1), TimeSpan.Zero, TimeSpan.FromSeconds(2) }, events.Select(e => e.RefTime));
+        }
+
+        [Fact]
+        public void ClosingSavesTheSourcesThatTheNextStartRestores()
+        {
+            _viewer.AddPlcs(new (string, object)[] { ("Messages.log", "14.12.2026 13:00:00.000 [I] saved\n") });
+            var plc = _viewer.Events(1)[0].File.Plc;
+            var columns = _viewer.Ui(() => Helper.Columns);
+            (string, string, string, string) Sources() => _viewer.Ui(() => (
+                string.Join(";", Helper.LogModel.Plcs.Select(p => $"{p.Name}={p.LogPath.FullPath}")),
+                string.Join(";", Helper.LogModel.RootBook.Books.Select(b => $"{b.Name}:{b.FileMask}")),
+                // A query without a name is named after its number in this run.
+                string.Join(";", Helper.LogModel.Queries.Queries.Select(q => $"{q.Conditions.Count}")) + Helper.LogModel.Queries.Queries.Last().Name,
+                string.Join(";", Helper.Columns.Select(c => c.Text))));
+
+            _viewer.Ui(() =>
+            {
+                plc.Name = "Saved PLC";
+                Helper.LogModel.RootBook.AddBook();
+                Helper.LogModel.RootBook.Books.Last().Name = "Saved book";
+                Helper.LogModel.RootBook.Books.Last().FileMask = @"\.log$";
+                Helper.LogModel.Queries.AddQuery().Name = "Saved query";
+                Helper.Columns = columns.Take(columns.Length - 1).ToArray();
+                typeof(MainForm).GetMethod("MainForm_FormClosed", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { null, null });
+            });
+            var saved = Sources();
+            Assert.Contains("Saved PLC=", saved.Item1);
+
+            // The next start reads the saved settings into the sources tree as the logs view loads.
+            _viewer.Ui(() =>
+            {
+                Helper.Columns = columns;
+                typeof(Settings).GetField("defaultInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(Settings), true));
+                Helper.LogModel.Load();
+                Helper.LogModel.UpdateEvents();
+            });
+            _viewer.WaitFor(() => true);
+            Assert.Equal(saved, Sources());
+            _viewer.Ui(() => Helper.Columns = columns);
         }
 
         private sealed class ChangedItem : GridItem

@@ -30,7 +30,8 @@ namespace BelvevikLogViewer.Tests
         public ViewerFixture()
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            Belvevik.LogViewer.Properties.Settings.Default.Reset();
+            // Each run starts as on a new machine, without the sources an earlier run saved.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "settings" + Guid.NewGuid().ToString("N"))).FullName);
             MainForm form = null;
             var shown = new ManualResetEventSlim();
             var thread = new Thread(() =>

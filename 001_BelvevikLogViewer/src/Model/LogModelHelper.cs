@@ -16,7 +16,9 @@ namespace Belvevik.LogViewer.Model {
 		}
 
 		public void ReadXml (XmlReader reader) {
-			Helper.LogModel?.ReadXml (reader);
+			// The model reads element after element; Mono hands the saved setting over with its
+			// indentation, so whitespace is skipped here.
+			Helper.LogModel?.ReadXml (XmlReader.Create (reader, new XmlReaderSettings { IgnoreWhitespace = true }));
 		}
 
 		public void WriteXml (XmlWriter writer) {

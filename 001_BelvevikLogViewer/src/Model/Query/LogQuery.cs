@@ -296,6 +296,6 @@ namespace Belvevik.LogViewer.Model.Query
       }
 
       internal void UpdateTextColumns()
-         => View.ColumnData.UpdateText( Columns );
+         => View.ColumnData.UpdateText( Columns ?? Array.Empty<View.ColumnData>() );
    }
 }

@@ -189,7 +189,9 @@ namespace Belvevik.LogViewer.View.Node
                     break;
 
                 default:
-                    base.OnPropertyChange(sender, eventArgs);
+                    // A watched controller or book that is disposed must not remove this node.
+                    if (sender == Condition)
+                        base.OnPropertyChange(sender, eventArgs);
                     break;
             }
         }
