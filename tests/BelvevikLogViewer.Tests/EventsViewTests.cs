@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Belvevik.LogViewer;
+using Belvevik.LogViewer.Model.Event;
+using Belvevik.LogViewer.Model.Query;
+using Belvevik.LogViewer.View;
+using Belvevik.LogViewer.View.Node;
+using Xunit;
+
+namespace BelvevikLogViewer.Tests
+{
+    [Collection("Viewer")]
+    public class EventsViewTests
+    {
+        private readonly ViewerFixture _viewer;
+
+        public EventsViewTests(ViewerFixture viewer) => _viewer = viewer;
+
+        /// <summary>
+        /// Runs a handler of the events view as its menu item or tool button does.
+        /// </summary>
+        private void Click(string handler, string item = null) => _viewer.Ui(() =>
+        {
+            var view = _viewer.Form.EventsView;
+            var sender = item == null ? null : typeof(EventsView).GetField(item, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+            typeof(EventsView).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new[] { sender, EventArgs.Empty });
+        });
+
+        [Fact]
+        public void MarksFindAndCopyWorkOnTheShownEvents()
+        {
+            _viewer.AddPlcs(new (string, object)[]
+            {
+                ("Messages.log", string.Concat(Enumerable.Range(0, 4).Select(i => $"14.12.2026 14:00:0{i}.000 [I] row {i}\n"))),
+            });
+            var events = _viewer.Events(4);
+            var rows = events.Select(e => (int)e.Index).ToArray();
+            var grid = ViewerFixture.Field<EventsGrid>(_viewer.Form.EventsView, "_grid");
+            Click("Grid_Enter", "_grid");
+
+            // Marks: toggled on the current row, then found from one to the other.
+            _viewer.Ui(() => grid.SetCurrent(2, rows[1]));
+            Click("_menuFindCell", "_toolToggleMark");
+            _viewer.Ui(() => grid.SetCurrent(2, rows[3]));
+            Click("_menuFindCell", "_toolToggleMark");
+            Assert.Equal(new[] { false, true, false, true }, events.Select(e => e.Checked));
+            Click("_menuFindCell", "_toolNextMark");
+            Assert.Equal(rows[1], _viewer.Ui(() => grid.CurCell.Y));
+            Click("_menuFindCell", "_toolNextMark");
+            Assert.Equal(rows[3], _viewer.Ui(() => grid.CurCell.Y));
+
+            // Copy: the current cell, then the selected rows with their visible columns.
+            Click("MenuCopyCell_Click");
+            Assert.Equal("row 3", _viewer.Ui(() => Clipboard.GetText()));
+            _viewer.Ui(() => { grid.SelectedIndices.Clear(); grid.SelectedIndices.Add(rows[0]); grid.SelectedIndices.Add(rows[2]); });
+            Click("MenuCopyRows_Click");
+            Assert.Equal($"{rows[0]}\t14.12.26 14:00:00,000\trow 0\tInformation\n{rows[2]}\t14.12.26 14:00:02,000\trow 2\tInformation\n",
+                _viewer.Ui(() => Clipboard.GetText()));
+
+            // Find next and previous step through the rows of a query's tab and wrap around.
+            var query = _viewer.Ui(() =>
+            {
+                var created = Helper.LogModel.Queries.AddQuery();
+                created.AddCondition();
+                created.Conditions[0].ValueType = LogEventValueType.PlcName;
+                created.Conditions[0].ConditionType = ConditionType.Equal;
+                created.Conditions[0].Value = events[0].File.Plc.Name;
+                _viewer.Node("Queries").Nodes.Cast<TreeNode>().Last().NodeLog().Checked = true;
+                return created;
+            });
+            EventsGrid Tab() => ViewerFixture.Field<TabControl>(_viewer.Form.EventsView, "_tab").TabPages.Cast<TabPage>()
+                .Where(page => page.Tag == query).Select(page => (EventsGrid)page.Controls[0]).FirstOrDefault();
+            _viewer.WaitFor(() => Tab() != null);
+            _viewer.Ui(() => ViewerFixture.Field<TabControl>(_viewer.Form.EventsView, "_tab").SelectedTab = (TabPage)Tab().Parent);
+            Click("_menuFindCell", "_menuFindPrev");
+            Assert.Equal(0, _viewer.Ui(() => Tab().CurCell.Y));
+            Click("_menuFindCell", "_menuFindPrev");
+            Assert.Equal(3, _viewer.Ui(() => Tab().CurCell.Y));
+            Click("_menuFindCell", "_menuFindNext");
+            Assert.Equal(0, _viewer.Ui(() => Tab().CurCell.Y));
+        }
+    }
+}
