@@ -39,6 +39,9 @@ namespace BelvevikLogViewer.Tests
             var rows = events.Select(e => (int)e.Index).ToArray();
             var grid = ViewerFixture.Field<EventsGrid>(_viewer.Form.EventsView, "_grid");
             Click("Grid_Enter", "_grid");
+            // The toolbar marks the row under the pointer, if any; the pointer leaves the grid.
+            _viewer.Ui(() => Cursor.Position = System.Drawing.Point.Empty);
+            _viewer.WaitFor(() => grid.HotCell.Y < 0);
 
             // Marks: toggled on the current row, then found from one to the other.
             _viewer.Ui(() => grid.SetCurrent(2, rows[1]));
