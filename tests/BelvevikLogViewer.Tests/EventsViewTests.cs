@@ -7,6 +7,7 @@ using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Query;
 using Belvevik.LogViewer.View;
 using Belvevik.LogViewer.View.Node;
+using Belvevik.LogViewer.View.Property;
 using Xunit;
 
 namespace BelvevikLogViewer.Tests
@@ -83,6 +84,42 @@ namespace BelvevikLogViewer.Tests
             Assert.Equal(3, _viewer.Ui(() => Tab().CurCell.Y));
             Click("_menuFindCell", "_menuFindNext");
             Assert.Equal(0, _viewer.Ui(() => Tab().CurCell.Y));
+        }
+
+        [Fact]
+        public void ColumnsDialogAddsRemovesMovesAndEditsTheGridsColumns()
+        {
+            _viewer.AddPlcs(new (string, object)[] { ("StdLogger.log", "14.12.2026 15:00:00.000 [I] Cmp=Drive, C=1, E=2 M=\"started\"\n") });
+            var row = (int)_viewer.Events(1)[0].Index;
+            var grid = ViewerFixture.Field<EventsGrid>(_viewer.Form.EventsView, "_grid");
+            Click("Grid_Enter", "_grid");
+            var columns = _viewer.Ui(() => grid.CloneColumns);
+
+            // The dialog is modal; its steps run on the UI thread while it is open.
+            _viewer.Form.BeginInvoke((Action)(() => Click("_columnSettings")));
+            ColumnsDialog dialog = null;
+            _viewer.WaitFor(() => (dialog = Application.OpenForms.OfType<ColumnsDialog>().FirstOrDefault())?.Visible == true);
+            void Press(string handler) => typeof(ColumnsDialog).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(dialog, new object[] { null, EventArgs.Empty });
+            _viewer.Ui(() =>
+            {
+                var tree = ViewerFixture.Field<TreeView>(dialog, "_tree");
+                TreeNode Column(string text) => tree.Nodes.Cast<TreeNode>().First(node => node.Text == text);
+                tree.SelectedNode = Column("Description");
+                Press("AddColumn");
+                var added = (ColumnPropertyView)ViewerFixture.Field<PropertyGrid>(dialog, "_prop").SelectedObject;
+                added.ValueType = LogEventValueType.Task;
+                added.Title = "Task name";
+                Press("Up_Click");
+                tree.SelectedNode = Column("Priority");
+                Press("RemoveColumn");
+                dialog.DialogResult = DialogResult.OK;
+            });
+            _viewer.WaitFor(() => !dialog.Visible);
+
+            Assert.Equal(new[] { "Event number", "Date", "Task name", "Description" }, _viewer.Ui(() => grid.CloneColumns.Select(c => c.Text)));
+            Assert.Equal("Drive", _viewer.Ui(() => grid.FormatedValue(2, row)));
+            _viewer.Ui(() => grid.CloneColumns = columns);
         }
     }
 }
