@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Model;
@@ -32,12 +31,10 @@ namespace BelvevikLogViewer.Tests
         private void Key(object log, Keys keys)
         {
             Tree.SelectedNode = NodeOf(log);
-            typeof(LogsView).GetMethod("_treeViewKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(_viewer.Form.LogsView, new object[] { Tree, new KeyEventArgs(keys) });
+            ViewerFixture.Call(_viewer.Form.LogsView, "_treeViewKeyDown", Tree, new KeyEventArgs(keys));
         }
 
-        private void Add(object log) => typeof(LogsView).GetMethod("_addEntity", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(_viewer.Form.LogsView, new object[] { NodeOf(log) });
+        private void Add(object log) => ViewerFixture.Call(_viewer.Form.LogsView, "_addEntity", NodeOf(log));
 
         /// <summary>
         /// The books or conditions under a node as the tree shows them, checked against the model.

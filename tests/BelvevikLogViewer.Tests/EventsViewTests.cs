@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Model.Event;
@@ -25,8 +24,7 @@ namespace BelvevikLogViewer.Tests
         private void Click(string handler, string item = null) => _viewer.Ui(() =>
         {
             var view = _viewer.Form.EventsView;
-            var sender = item == null ? null : typeof(EventsView).GetField(item, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
-            typeof(EventsView).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new[] { sender, EventArgs.Empty });
+            ViewerFixture.Call(view, handler, item == null ? null : ViewerFixture.Field<object>(view, item), EventArgs.Empty);
         });
 
         [Fact]
@@ -67,15 +65,11 @@ namespace BelvevikLogViewer.Tests
             var query = _viewer.Ui(() =>
             {
                 var created = Helper.LogModel.Queries.AddQuery();
-                created.AddCondition();
-                created.Conditions[0].ValueType = LogEventValueType.PlcName;
-                created.Conditions[0].ConditionType = ConditionType.Equal;
-                created.Conditions[0].Value = events[0].File.Plc.Name;
+                QueryTests.Add(created, LogEventValueType.PlcName, ConditionType.Equal, events[0].File.Plc.Name);
                 _viewer.Node("Queries").Nodes.Cast<TreeNode>().Last().NodeLog().Checked = true;
                 return created;
             });
-            EventsGrid Tab() => ViewerFixture.Field<TabControl>(_viewer.Form.EventsView, "_tab").TabPages.Cast<TabPage>()
-                .Where(page => page.Tag == query).Select(page => (EventsGrid)page.Controls[0]).FirstOrDefault();
+            EventsGrid Tab() => _viewer.Tab(query);
             _viewer.WaitFor(() => Tab() != null);
             _viewer.Ui(() => ViewerFixture.Field<TabControl>(_viewer.Form.EventsView, "_tab").SelectedTab = (TabPage)Tab().Parent);
             Click("_menuFindCell", "_menuFindPrev");
@@ -99,8 +93,7 @@ namespace BelvevikLogViewer.Tests
             _viewer.Form.BeginInvoke((Action)(() => Click("_columnSettings")));
             ColumnsDialog dialog = null;
             _viewer.WaitFor(() => (dialog = Application.OpenForms.OfType<ColumnsDialog>().FirstOrDefault())?.Visible == true);
-            void Press(string handler) => typeof(ColumnsDialog).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(dialog, new object[] { null, EventArgs.Empty });
+            void Press(string handler) => ViewerFixture.Call(dialog, handler, null, EventArgs.Empty);
             _viewer.Ui(() =>
             {
                 var tree = ViewerFixture.Field<TreeView>(dialog, "_tree");

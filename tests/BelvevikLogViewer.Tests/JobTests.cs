@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Properties;
@@ -74,8 +73,8 @@ namespace BelvevikLogViewer.Tests
             _viewer.Ui(() =>
             {
                 view.Safety.ModuleType = "Cpu";
-                typeof(LogsView).GetMethod("_prop_PropertyValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(_viewer.Form.LogsView, new object[] { null, new PropertyValueChangedEventArgs(new ChangedItem("ModuleType"), "Dio") });
+                ViewerFixture.Call(_viewer.Form.LogsView, "_prop_PropertyValueChanged", null,
+                    new PropertyValueChangedEventArgs(new ChangedItem("ModuleType"), "Dio"));
             });
             _viewer.WaitFor(() => !ViewerFixture.Field<LogEventsDescription>(Helper.LogModel, "_indexedEvents").Events.Contains(events[4]));
             Assert.Equal(("Channel states", "Channel mask"), ((string)events[4].Data[0].Key, (string)((LogSafetyEvent)_viewer.Events(5)[4]).Data[0].Key));
@@ -120,7 +119,7 @@ namespace BelvevikLogViewer.Tests
                 Helper.LogModel.RootBook.Books.Last().FileMask = @"\.log$";
                 Helper.LogModel.Queries.AddQuery().Name = "Saved query";
                 Helper.Columns = columns.Take(columns.Length - 1).ToArray();
-                typeof(MainForm).GetMethod("MainForm_FormClosed", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { null, null });
+                ViewerFixture.Call(_viewer.Form, "MainForm_FormClosed", null, null);
             });
             var saved = Sources();
             Assert.Contains("Saved PLC=", saved.Item1);
@@ -129,7 +128,7 @@ namespace BelvevikLogViewer.Tests
             _viewer.Ui(() =>
             {
                 Helper.Columns = columns;
-                typeof(Settings).GetField("defaultInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(Settings), true));
+                Settings.Default.Reload();
                 Helper.LogModel.Load();
                 Helper.LogModel.UpdateEvents();
             });

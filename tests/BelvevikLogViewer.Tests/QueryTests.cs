@@ -26,7 +26,7 @@ namespace BelvevikLogViewer.Tests
         private static string StdLog(int count) => string.Concat(Enumerable.Range(0, count).Select(i =>
             $"14.12.2026 10:{i / 60:00}:{i % 60:00}.000 [{"EWI"[i % 3]}] Cmp=Task, C={i % 10}, E={i % 20} M=\"event {i}\"\n"));
 
-        private static LogCondition Add(LogConditions owner, LogEventValueType type, ConditionType condition, object value)
+        internal static LogCondition Add(LogConditions owner, LogEventValueType type, ConditionType condition, object value)
         {
             owner.AddCondition();
             var added = owner.Conditions[owner.Conditions.Count - 1];
@@ -63,8 +63,7 @@ namespace BelvevikLogViewer.Tests
             });
             _viewer.Ui(() => _viewer.Node("Queries").Nodes.Cast<TreeNode>().Last().NodeLog().Checked = true);
 
-            LogEvent[] Tab() => ViewerFixture.Field<TabControl>(_viewer.Form.EventsView, "_tab").TabPages.Cast<TabPage>()
-                .Where(page => page.Tag == query).Select(page => ((EventsGrid)page.Controls[0]).Values).FirstOrDefault();
+            LogEvent[] Tab() => _viewer.Tab(query)?.Values;
             _viewer.WaitFor(() => !query.IsDirty && Tab() != null);
             var expected = Enumerable.Range(0, 150)
                 .Where(i => i % 3 == 0 && (i % 20 < 10 || i % 10 == 7) || i >= 120 && (i < 125 || i >= 140) || i < 3);

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Properties;
@@ -29,9 +28,7 @@ namespace BelvevikLogViewer.Tests
         [Fact]
         public void LanguageSwitchesToRussianAndBack()
         {
-            void Click(string handler) => _viewer.Ui(() => typeof(MainForm)
-                .GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(_viewer.Form, new object[] { null, EventArgs.Empty }));
+            void Click(string handler) => _viewer.Ui(() => ViewerFixture.Call(_viewer.Form, handler, null, EventArgs.Empty));
 
             Click("MenuRussian_Click");
             Assert.Equal(("&Файл", "Источники"), _viewer.Ui(() => (_viewer.Form.MainMenuStrip.Items[0].Text, Resources.LP_Sources)));

@@ -114,5 +114,17 @@ namespace BelvevikLogViewer.Tests
 
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+
+        /// <summary>
+        /// Calls a handler or other private method of the owner, as its event would.
+        /// </summary>
+        public static void Call(object owner, string name, params object[] args) =>
+            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).Invoke(owner, args);
+
+        /// <summary>
+        /// The grid of the query's tab in the events view, or null while it has none.
+        /// </summary>
+        public EventsGrid Tab(Belvevik.LogViewer.Model.Query.LogQuery query) => Field<TabControl>(Form.EventsView, "_tab").TabPages
+            .Cast<TabPage>().Where(page => page.Tag == query).Select(page => (EventsGrid)page.Controls[0]).FirstOrDefault();
     }
 }
