@@ -57,7 +57,21 @@ namespace BelvevikLogViewer.Tests
             Click("MenuCopyCell_Click");
             Assert.Equal("row 3", _viewer.Ui(() => Clipboard.GetText()));
             _viewer.Ui(() => { grid.SelectedIndices.Clear(); grid.SelectedIndices.Add(rows[0]); grid.SelectedIndices.Add(rows[2]); });
-            Click("MenuCopyRows_Click");
+            // The pointer moves onto a selected row's date and right-clicks it (move, right button
+            // down and up), sent as Mono sends them: to the inner control that takes the rows'
+            // mouse. The menu opens for that row and leaves the selection as it was.
+            _viewer.Ui(() =>
+            {
+                var list = ViewerFixture.Field<ListView>(grid, "_grid");
+                var rowsControl = ViewerFixture.Field<Control>(list, "item_control");
+                Cursor.Position = list.PointToScreen(list.Items[rows[2]].SubItems[1].Bounds.Location + new System.Drawing.Size(2, 2));
+                var cell = rowsControl.PointToClient(Cursor.Position);
+                foreach (var (message, buttons) in new[] { (0x200, 0), (0x204, 2), (0x205, 0) })
+                    ViewerFixture.Call(rowsControl, "WndProc", Message.Create(rowsControl.Handle, message, (IntPtr)buttons, (IntPtr)(cell.Y << 16 | cell.X)));
+            });
+            ToolStripItem MenuItem(string name) => ViewerFixture.Field<ToolStripItem>(_viewer.Form.EventsView, name);
+            Assert.Equal("Set base point 14.12.26 14:00:02,000", _viewer.Ui(() => MenuItem("_menuBasePoint").Text));
+            _viewer.Ui(() => MenuItem("_menuCopyRows").PerformClick());
             Assert.Equal($"{rows[0]}\t14.12.26 14:00:00,000\trow 0\tInformation\n{rows[2]}\t14.12.26 14:00:02,000\trow 2\tInformation\n",
                 _viewer.Ui(() => Clipboard.GetText()));
 

@@ -24,6 +24,7 @@ namespace Belvevik.LogViewer.View
 		private int _lastItemIndex = -1;
 		private ListViewItem[] _cache;
 		private ListViewItem _lastItem;
+		private int[] _rightClickSelection;
 
 		internal const int MinWidthColumnState = 17;
 		private const int WM_RBUTTONDOWN = 0x204;
@@ -271,9 +272,24 @@ namespace Belvevik.LogViewer.View
 			Invalidate(rect);
 			Owner.OnChangeCurrent();
 		}
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			// Under Mono the rows take the mouse through an inner control, past WndProc, and it
+			// selects on a right-click; the selection before the click is given back on release.
+			if (e.Button == MouseButtons.Right)
+				_rightClickSelection = SelectedIndices.Cast<int>().ToArray();
+			base.OnMouseDown(e);
+		}
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
+			if (e.Button == MouseButtons.Right && _rightClickSelection != null)
+			{
+				SelectedIndices.Clear();
+				foreach (var idx in _rightClickSelection)
+					SelectedIndices.Add(idx);
+				_rightClickSelection = null;
+			}
 			if (e.Button != MouseButtons.Left) return;
 
 			var htInfo = HitTest(e.Location);

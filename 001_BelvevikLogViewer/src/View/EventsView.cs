@@ -475,7 +475,7 @@ namespace Belvevik.LogViewer.View
             {
                 var bp = (DateTime) ActiveGrid.Values[_contextCellAddress.Y][LogEventValueType.Date];
                 _menuBasePoint.Tag = bp;
-                _menuBasePoint.Text = Properties.Resources.LP_SetBasePoint + " " + bp.ToString(Properties.Settings.Default.ColumnFormatDate);
+                _menuBasePoint.Text = Properties.Resources.LP_SetBasePoint + " " + string.Format(Properties.Settings.Default.ColumnFormatDate, bp);
                 _menuBasePoint.Enabled = true;
             }
             else
