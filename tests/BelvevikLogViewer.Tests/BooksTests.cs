@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
@@ -20,10 +19,7 @@ namespace BelvevikLogViewer.Tests
         private TreeView Tree => ViewerFixture.Field<TreeView>(_viewer.Form.LogsView, "_tree");
 
         private TreeNode NodeOf(object log) =>
-            Tree.Nodes.Cast<TreeNode>().Select(node => Find(node, log)).First(node => node != null);
-
-        private static TreeNode Find(TreeNode node, object log) => node.NodeLog().Log == log ? node
-            : node.Nodes.Cast<TreeNode>().Select(child => Find(child, log)).FirstOrDefault(found => found != null);
+            Tree.Nodes.Cast<TreeNode>().Select(node => ViewerFixture.Find(node, log)).First(node => node != null);
 
         /// <summary>
         /// Sends a key to the sources tree with the node selected, as the keyboard does.

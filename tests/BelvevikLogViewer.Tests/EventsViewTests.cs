@@ -5,7 +5,6 @@ using Belvevik.LogViewer;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Query;
 using Belvevik.LogViewer.View;
-using Belvevik.LogViewer.View.Node;
 using Belvevik.LogViewer.View.Property;
 using Xunit;
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
@@ -8,7 +7,6 @@ using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Event.Safety;
 using Belvevik.LogViewer.View;
-using Belvevik.LogViewer.View.Node;
 using Belvevik.LogViewer.View.Property;
 using Xunit;
 
@@ -63,9 +61,7 @@ namespace BelvevikLogViewer.Tests
             var view = _viewer.Ui(() =>
             {
                 var tree = ViewerFixture.Field<TreeView>(_viewer.Form.LogsView, "_tree");
-                TreeNode Find(TreeNode node) => (node.NodeLog() as NodeFile)?.File == events[0].File ? node
-                    : node.Nodes.Cast<TreeNode>().Select(Find).FirstOrDefault(n => n != null);
-                tree.SelectedNode = Find(_viewer.Node("Books"));
+                tree.SelectedNode = ViewerFixture.Find(_viewer.Node("Books"), events[0].File);
                 return (NodeFilePropertyView)_viewer.Form.LogsView.PropertyObject;
             });
             Assert.Equal(("2.4.1", "Dio (0x0002)"), (view.Safety.PlsStatus.FirmwareVersion, view.Safety.ModuleType));

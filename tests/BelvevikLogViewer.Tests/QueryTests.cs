@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Query;
 using Belvevik.LogViewer.View;
-using Belvevik.LogViewer.View.Node;
 using Xunit;
 
 namespace BelvevikLogViewer.Tests

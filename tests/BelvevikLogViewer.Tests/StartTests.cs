@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Properties;
-using Belvevik.LogViewer.View;
 using Belvevik.LogViewer.View.Node;
 using Xunit;
 

@@ -80,6 +80,12 @@ namespace BelvevikLogViewer.Tests
         });
 
         /// <summary>
+        /// The node, or the first node under it, that shows the log; null where none does.
+        /// </summary>
+        public static TreeNode Find(TreeNode node, object log) => node.NodeLog().Log == log ? node
+            : node.Nodes.Cast<TreeNode>().Select(child => Find(child, log)).FirstOrDefault(found => found != null);
+
+        /// <summary>
         /// Sets up folders of logs as PLCs, with the files that the contents name, and checks
         /// them into the root book beside the PLCs of earlier tests.
         /// </summary>
