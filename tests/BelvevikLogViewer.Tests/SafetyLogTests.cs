@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Xml.Serialization;
 using SafetyLog.Consts;
 using SafetyLog.Model.FileSystem;
 using Xunit;
@@ -50,7 +52,20 @@ namespace BelvevikLogViewer.Tests
             Assert.Equal("Off, On, Fault, Off", string.Join(", ", ((System.Collections.IEnumerable)channels[0].Value).Cast<object>()));
             Assert.Equal(new uint[] { 5, 6, 7, 8 }, channels[1].Value);
         }
-    
+
+        [Fact]
+        public void ABitFieldOfAModuleListedUnderANegativeIdCompiles()
+        {
+            var logType = (LogType)new XmlSerializer(typeof(LogType)).Deserialize(new StringReader(
+                "<LogType xmlns=\"DataEventSchema\"><events><event name=\"TEST\" code=\"900\" /></events><modulesData><module id=\"-2\" />"
+                + "<data loggerVersion=\"any\"><field name=\"flags\"><type>ushort</type><bitFields><bitField name=\"low\" startPosition=\"0\" length=\"3\" /></bitFields></field></data></modulesData></LogType>"));
+            var generate = typeof(SafetyFileSystem).Assembly.GetType("SafetyLog.Service.EventDataParcer.DataTypeGenerator")
+                .GetMethod("GenerateDataStruct", BindingFlags.Static | BindingFlags.NonPublic);
+
+            var assembly = (Assembly)generate.Invoke(null, new object[] { new[] { logType }, new enumerator[0] });
+            Assert.Equal("flags_Bits_any_any", assembly.GetType("SafetyLog.Service.EventDataParcer.Types.TEST_any_any").GetProperty("flags").PropertyType.Name);
+        }
+
         [Fact]
         public void RefusesWhatIsNotAReadableSafetyLog()
         {

@@ -7,7 +7,7 @@ namespace SafetyLog.Service;
 
 public class ExtendedBinaryReader : BinaryReader
 {
-    public ExtendedBinaryReader(Stream input, Encoding encoding) : base(input, encoding) { }
+    public ExtendedBinaryReader(Stream input, Encoding encoding, bool leaveOpen = false) : base(input, encoding, leaveOpen) { }
 
     /// <summary>
     /// Reads Marshal.SizeOf(T) bytes into T; bytes missing at the end of the stream read as zero.

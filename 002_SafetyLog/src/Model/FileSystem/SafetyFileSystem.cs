@@ -81,7 +81,7 @@ public class SafetyFileSystem
         uint nextPos = FsHeader.DeviceDataBegin;
         var dataRecords = new List<DataRecord>();
         reader.BaseStream.Position = FsHeader.DeviceDataBegin;
-        while (reader.BaseStream.Position <= FsHeader.DeviceSize)
+        while (reader.BaseStream.Position < FsHeader.DeviceSize)
         {
             dataRecords.Add(reader.ReadStruct<DataRecord>());
             nextPos += FsHeader.DeviceDataRecordSize;
@@ -105,8 +105,11 @@ public class SafetyFileSystem
                 : Modules.First(module => module.Key == 0);
         }
 
-        uint offset = FsHeader.DeviceDataEnd;
-        extBinReader.BaseStream.Position = FsHeader.DeviceDataEnd;
+        // The records are read from the write pointer round to it again; a pointer at the end of
+        // the file stands for the start of the data area.
+        uint start = FsHeader.DeviceDataEnd < extBinReader.BaseStream.Length ? FsHeader.DeviceDataEnd : FsHeader.DeviceDataBegin;
+        uint offset = start;
+        extBinReader.BaseStream.Position = offset;
         var sessionsIds = FsHeader.Sessions.Select(x => x.SessionId).ToArray();
         do
         {
@@ -125,13 +128,13 @@ public class SafetyFileSystem
 
             offset += FsHeader.DeviceDataRecordSize;
 
-            if (offset > extBinReader.BaseStream.Length)
+            if (offset >= extBinReader.BaseStream.Length)
             {
                 offset = FsHeader.DeviceDataBegin;
             }
 
             extBinReader.BaseStream.Position = offset;
-        } while (offset != FsHeader.DeviceDataEnd);
+        } while (offset != start);
     }
 
     public static bool IsSafetyLog(string path)
@@ -153,7 +156,8 @@ public class SafetyFileSystem
             return false;
         }
         
-        using var extBinReader = new ExtendedBinaryReader(stream, Encoding.Default);
+        // The caller's stream stays open.
+        using var extBinReader = new ExtendedBinaryReader(stream, Encoding.Default, true);
 
         var fileHeader = extBinReader.ReadStruct<SafetyDeviceHeaderBase>();
 

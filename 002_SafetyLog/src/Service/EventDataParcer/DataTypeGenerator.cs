@@ -342,7 +342,7 @@ namespace SafetyLog.Service.EventDataParcer
             typeAttributes.Add(typeConverterAttribute);
 
             // Every module and data version of each field that has BitFields gets its own wrapper
-            // class. A module id of exactly -1 is written as "any". All classes share one
+            // class. A negative module id is written as "any". All classes share one
             // attribute collection, which carries an ExpandableObjectConverter so a property grid
             // can expand them.
             structTypesNamespace.Types.AddRange(
@@ -352,7 +352,7 @@ namespace SafetyLog.Service.EventDataParcer
                 .SelectMany(e => e.e.modulesData.data, (e, data) => new { e, data })
                 .SelectMany(e => e.data.field, (e, fields) => new { e, fields })
                 .Where(e => e.fields.Items.Any(i => i is BitFields))
-                .Select(e => new { e, moduleId = e.e.e.module.id == -1 ? "any" : e.e.e.module.id.ToString() })
+                .Select(e => new { e, moduleId = e.e.e.module.id < 0 ? "any" : e.e.e.module.id.ToString() })
                 .Select(e => new { e, className = $"{e.e.fields.name}_Bits_{e.moduleId}_{e.e.e.data.loggerVersion}" })
                 .Select(e => new { e, bitFieldClass = _generateBitFieldClass(e.className, e.e.e.fields) })
                 .Select(e => new { e, bitFieldClass = e.bitFieldClass.CustomAttributes = typeAttributes })
@@ -394,7 +394,7 @@ namespace SafetyLog.Service.EventDataParcer
             };
             // Shifts the raw value right by startPosition and masks length bits. For example,
             // _data = 0b1011_0000 with start 4 and length 3 gives (0b1011) & 7 = 3.
-            var retExpression = new CodeSnippetExpression($"((ulong)this._data >> {field.startPosition}) & ((1<<{field.length})-1)");
+            var retExpression = new CodeSnippetExpression($"((ulong)this._data >> {field.startPosition}) & ((1UL<<{field.length})-1)");
             // An enum bit field must name its enum, or description loading stops with an exception
             // naming the field.
             if (field.isEnum)
@@ -502,8 +502,8 @@ namespace SafetyLog.Service.EventDataParcer
                 { "CompilerVersion", "v4.0" }
             });
             CompilerResults results = provider.CompileAssemblyFromDom(compilerParams, codeCompileUnit);
-            List<CompilerError> errors = results.Errors.Cast<CompilerError>().ToList();
-            // Any entry in the compiler results makes this throw, warnings included. The message
+            List<CompilerError> errors = results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).ToList();
+            // Any error in the compiler results makes this throw; warnings do not. The message
             // lists every error text, one per line.
             if (errors.Count != 0)
             {
