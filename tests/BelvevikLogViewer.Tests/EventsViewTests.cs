@@ -100,7 +100,13 @@ namespace BelvevikLogViewer.Tests
             var row = (int)_viewer.Events(1)[0].Index;
             var grid = ViewerFixture.Field<EventsGrid>(_viewer.Form.EventsView, "_grid");
             Click("Grid_Enter", "_grid");
-            var columns = _viewer.Ui(() => grid.CloneColumns);
+            // A width set in the grid stays with the copy of its columns.
+            var columns = _viewer.Ui(() =>
+            {
+                grid.ColumnHeaderCollection[2].Width = 123;
+                return grid.CloneColumns;
+            });
+            Assert.Equal(123, columns[2].Width);
 
             // The dialog is modal; its steps run on the UI thread while it is open.
             _viewer.Form.BeginInvoke((Action)(() => Click("_columnSettings")));
@@ -117,14 +123,21 @@ namespace BelvevikLogViewer.Tests
                 added.ValueType = LogEventValueType.Task;
                 added.Title = "Task name";
                 Press("Up_Click");
+                // A node under a column adds after it and moves it, as the column's own node does.
+                added.Sources = ColumnSourcesType.Selected;
+                Column("Task name").Nodes[0].Checked = true;
+                tree.SelectedNode = Column("Task name").Nodes[0].Nodes[0];
+                Press("AddColumn");
+                tree.SelectedNode = Column("Task name").Nodes[0];
+                Press("Down_Click");
                 tree.SelectedNode = Column("Priority");
                 Press("RemoveColumn");
                 dialog.DialogResult = DialogResult.OK;
             });
             _viewer.WaitFor(() => !dialog.Visible);
 
-            Assert.Equal(new[] { "Event number", "Date", "Task name", "Description" }, _viewer.Ui(() => grid.CloneColumns.Select(c => c.Text)));
-            Assert.Equal("Drive", _viewer.Ui(() => grid.FormatedValue(2, row)));
+            Assert.Equal(new[] { "Event number", "Date", "Error code name", "Task name", "Description" }, _viewer.Ui(() => grid.CloneColumns.Select(c => c.Text)));
+            Assert.Equal(("2", "Drive"), _viewer.Ui(() => (grid.FormatedValue(2, row), grid.FormatedValue(3, row))));
             _viewer.Ui(() => grid.CloneColumns = columns);
         }
     }

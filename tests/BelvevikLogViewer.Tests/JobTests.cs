@@ -6,6 +6,7 @@ using Belvevik.LogViewer.Properties;
 using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Event.Safety;
+using Belvevik.LogViewer.Model.Query;
 using Belvevik.LogViewer.View;
 using Belvevik.LogViewer.View.Property;
 using Xunit;
@@ -41,7 +42,9 @@ namespace BelvevikLogViewer.Tests
         [Fact]
         public void SafetyLogIsDecodedIntoRowsStatusAndMessageData()
         {
-            _viewer.AddPlcs(new (string, object)[] { ("safety.bin", SafetyLogTests.MakeLog().ToArray()) });
+            // A log whose ring holds no record yet gives no events beside the other one.
+            _viewer.AddPlcs(new (string, object)[] { ("safety.bin", SafetyLogTests.MakeLog().ToArray()) },
+                new (string, object)[] { ("safety.bin", new SafetyLogFile().ToArray()) });
 
             var events = _viewer.Events(5).Cast<LogSafetyEvent>().ToArray();
             Assert.Equal(new[] { "IDENT", "STATE_REQ", "STATE", "STATE", "CHANNELS" }, events.Select(e => e[LogEventValueType.Mnemonics]));
@@ -104,7 +107,8 @@ namespace BelvevikLogViewer.Tests
                 string.Join(";", Helper.LogModel.Plcs.Select(p => $"{p.Name}={p.LogPath.FullPath}")),
                 string.Join(";", Helper.LogModel.RootBook.Books.Select(b => $"{b.Name}:{b.FileMask}")),
                 // A query without a name is named after its number in this run.
-                string.Join(";", Helper.LogModel.Queries.Queries.Select(q => $"{q.Conditions.Count}")) + Helper.LogModel.Queries.Queries.Last().Name,
+                string.Join(";", Helper.LogModel.Queries.Queries.Select(q => $"{q.Conditions.Count}")) + Helper.LogModel.Queries.Queries.Last().Name
+                    + string.Join(";", Helper.LogModel.Queries.Queries.Last().Conditions.Select(c => $"{c.Value:o}")),
                 string.Join(";", Helper.Columns.Select(c => c.Text))));
 
             _viewer.Ui(() =>
@@ -113,7 +117,11 @@ namespace BelvevikLogViewer.Tests
                 Helper.LogModel.RootBook.AddBook();
                 Helper.LogModel.RootBook.Books.Last().Name = "Saved book";
                 Helper.LogModel.RootBook.Books.Last().FileMask = @"\.log$";
-                Helper.LogModel.Queries.AddQuery().Name = "Saved query";
+                var query = Helper.LogModel.Queries.AddQuery();
+                query.Name = "Saved query";
+                // A date keeps its milliseconds; a condition without a value is saved too.
+                QueryTests.Add(query, LogEventValueType.Date, ConditionType.NotLess, new DateTime(2026, 12, 14, 13, 0, 0, 250));
+                QueryTests.Add(query, LogEventValueType.Text, ConditionType.Contains, null);
                 Helper.Columns = columns.Take(columns.Length - 1).ToArray();
                 ViewerFixture.Call(_viewer.Form, "MainForm_FormClosed", null, null);
             });
@@ -131,6 +139,15 @@ namespace BelvevikLogViewer.Tests
             _viewer.WaitFor(() => true);
             Assert.Equal(saved, Sources());
             _viewer.Ui(() => Helper.Columns = columns);
+        }
+
+        [Fact]
+        public void APartOfALogsPathIsReplacedInItsOwnPlace()
+        {
+            var path = new LogPath("/var/log/plc/Messages_20261214.log");
+            Assert.True(path.SetPathValue(LogPath.PathType.Name, "StdLogger"));
+            Assert.True(path.SetPathValue(LogPath.PathType.Date, "20261215"));
+            Assert.Equal("/var/log/plc/StdLogger_20261215.log", path.FullPath);
         }
 
         private sealed class ChangedItem : GridItem

@@ -1,8 +1,11 @@
 using System;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Belvevik.LogViewer;
 using Belvevik.LogViewer.Model;
+using Belvevik.LogViewer.Model.Base;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Query;
 using Belvevik.LogViewer.View;
@@ -45,7 +48,7 @@ namespace BelvevikLogViewer.Tests
             _viewer.Ui(() => Helper.LogModel.BasePoint = start);
 
             // Levels: the PLC, then OR'ed conditions, each AND'ed with the OR of its own children.
-            var query = _viewer.Ui(() =>
+            var (query, moved) = _viewer.Ui(() =>
             {
                 var created = Helper.LogModel.Queries.AddQuery();
                 var ownPlc = Add(created, LogEventValueType.PlcName, ConditionType.Equal, plc.Name);
@@ -57,7 +60,7 @@ namespace BelvevikLogViewer.Tests
                 Add(ordered, LogEventValueType.RefTime, ConditionType.Less, TimeSpan.FromSeconds(125));
                 Add(ordered, LogEventValueType.Text, ConditionType.Contains, "14");
                 Add(ownPlc, LogEventValueType.OriginalDate, ConditionType.Less, start.AddHours(-1).AddSeconds(3));
-                return created;
+                return (created, late);
             });
             _viewer.Ui(() => _viewer.Node("Queries").Nodes.Cast<TreeNode>().Last().NodeLog().Checked = true);
 
@@ -66,6 +69,40 @@ namespace BelvevikLogViewer.Tests
             var expected = Enumerable.Range(0, 150)
                 .Where(i => i % 3 == 0 && (i % 20 < 10 || i % 10 == 7) || i >= 120 && (i < 125 || i >= 140) || i < 3);
             Assert.Equal(expected.Select(i => $"event {i}"), _viewer.Ui(Tab).Select(e => e.Text));
+
+            // An update that reaches the node after the query was filtered leaves it checked; a
+            // condition moved out of it into another query makes it dirty.
+            var node = _viewer.Ui(() => ViewerFixture.Find(_viewer.Node("Queries"), query).NodeLog());
+            _viewer.Ui(() => ViewerFixture.Call(node, "OnPropertyChange", query, new PropertyChangeEventArgs("UpdateEvents", PropertyChangeAction.Change, null)));
+            Assert.True(_viewer.Ui(() => node.Checked));
+            _viewer.Ui(() =>
+            {
+                var other = Helper.LogModel.Queries.AddQuery();
+                ViewerFixture.Find(node.Node, moved).NodeLog().MoveTo(ViewerFixture.Find(_viewer.Node("Queries"), other).NodeLog(), 0);
+            });
+            Assert.True(_viewer.Ui(() => query.IsDirty));
+        }
+
+        [Fact]
+        public void AConditionAddedWhileTheQueryFiltersIsFilteredToo()
+        {
+            _viewer.AddPlcs(new (string, object)[] { ("StdLogger.log", StdLog(3)) });
+            var events = _viewer.Events(3);
+            var query = _viewer.Ui(() => Add(Helper.LogModel.Queries.AddQuery(), LogEventValueType.Text, ConditionType.EndWith, "event 1").GetQuery());
+
+            Task filtering;
+            // The filter stops at the progress view, which this lock holds, with the conditions
+            // it started from; then a second condition is added.
+            lock (_viewer.Form.Progress)
+            {
+                filtering = Task.Run(query.Filtering);
+                SpinWait.SpinUntil(() => query.Result.Events != null);
+                Thread.Sleep(300);
+                _viewer.Ui(() => Add(query, LogEventValueType.Text, ConditionType.EndWith, "event 2"));
+            }
+            filtering.Wait();
+            query.Filtering().Wait();
+            Assert.Equal(new[] { "event 1", "event 2" }, query.Result.Events.Where(events.Contains).Select(e => e.Text));
         }
 
         [Fact]

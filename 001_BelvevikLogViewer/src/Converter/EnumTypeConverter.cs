@@ -104,7 +104,7 @@ namespace Belvevik.LogViewer.Converter
         private string _displayName(object value)
         {
             _initialize();
-            if (!_isFlags) return _valueToName[value];
+            if (!_isFlags) return _valueToName.TryGetValue(value, out var name) ? name : null;
 
             if (!_tryToUInt64(value, out var number)) return null;
 

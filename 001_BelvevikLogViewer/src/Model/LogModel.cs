@@ -1008,23 +1008,23 @@ namespace Belvevik.LogViewer.Model
         /// </returns>
         internal string GetString(string msg)
         {
-            // A lock-free lookup comes first; on a miss, Add is retried under the lock and, if
-            // another task got there first, that task's instance is returned so equal texts share
-            // one object. The first read races with writers.
-            if (_stringsHash.TryGetValue(msg, out var result))
-            {
-                return result;
-            }
-
+            // The lookup and the Add both run under the lock, as the set is shared by the tasks
+            // that parse files; if another task added the text first, that task's instance is
+            // returned so equal texts share one object.
             lock (_stringsHash)
             {
+                if (_stringsHash.TryGetValue(msg, out var result))
+                {
+                    return result;
+                }
+
                 if (!_stringsHash.Add(result = msg))
                 {
                     _ = _stringsHash.TryGetValue(msg, out result);
                 }
-            }
 
-            return result;
+                return result;
+            }
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace Belvevik.LogViewer.Model
 		public bool SetPathValue(PathType type, string value)
 		{
 			var result = false;
-			var position = 2 * (int) type;
+			var position = (int) type;
 			// FullPath (-1) gives a negative position, so it goes to the whole-path branch. A
 			// whitespace-only or unchanged value is ignored.
 			if (position >= 0 && position < _pathPositionLengths.Length)

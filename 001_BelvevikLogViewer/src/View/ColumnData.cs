@@ -194,13 +194,13 @@ namespace Belvevik.LogViewer.View
 		public object Clone()
 		{
 			// ValueType is set before Format and Text, so the format is checked against the right
-			// type and the text is split with the right display name. Books and Sources share the
-			// same sets as the original.
+			// type and the text is split with the right display name. Width follows Visible, which
+			// sizes a shown column anew. Books and Sources share the same sets as the original.
 			return new ColumnData
 			{
 				ValueType = ValueType,
-				Width = Width,
 				Visible = Visible,
+				Width = Width,
 				Format = Format,
 				Text = Text,
 				TextAlign = TextAlign,

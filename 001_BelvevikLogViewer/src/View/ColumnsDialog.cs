@@ -130,9 +130,9 @@ namespace Belvevik.LogViewer.View
 
 		private void AddColumn(object sender, EventArgs e)
 		{
-			// The new column is a clone of the selected one and goes right after it, with its
-			// DisplayIndex one higher.
-			ColumnData narc = (ColumnData) ((ColumnData)_tree.SelectedNode.Tag).Clone();
+			// The new column is a clone of the selected column, or of the column the selected node
+			// belongs to, and goes right after it, with its DisplayIndex one higher.
+			ColumnData narc = (ColumnData) ((ColumnData)TreeRoot(_tree.SelectedNode).Tag).Clone();
 			narc.DisplayIndex++;
 			// ValueType moves to the next enum value, but only if one exists. With four values,
 			// value 3 stays 3.
@@ -140,7 +140,7 @@ namespace Belvevik.LogViewer.View
 			{
 				narc.ValueType++;
 			}
-			_columns.Insert(_tree.SelectedNode.Index + 1, narc);
+			_columns.Insert(TreeRoot(_tree.SelectedNode).Index + 1, narc);
 			_tree.SelectedNode = AddTreeNodeColumn(narc);
 		}
 
@@ -270,7 +270,7 @@ namespace Belvevik.LogViewer.View
 		private void Down_Click(object sender, EventArgs e)
 		{
 			// Column 0 never moves down.
-			if (_tree.SelectedNode != null && _tree.SelectedNode.Index != 0)
+			if (_tree.SelectedNode != null && TreeRoot(_tree.SelectedNode).Index != 0)
 			{
 				TreeNode node = TreeRoot(_tree.SelectedNode);
 				int indx = node.Index;

@@ -47,10 +47,10 @@ namespace Belvevik.LogViewer.View
 
 		internal void UpdateValues()
 		{
-			_cache = null;
-			_begCache = _endCache = -1;
+			ClearCache();
 
-			// The cache is dropped before resizing because cached items hold the old values.
+			// The cache and the last item are dropped before resizing because they hold the old
+			// values.
 			// Columns fit their content when there are rows and fit their header text otherwise.
 			VirtualListSize = Owner?._values?.Length ?? 0;
 			_autoResizeColumns(VirtualListSize > 0 ? ColumnHeaderAutoResizeStyle.ColumnContent : ColumnHeaderAutoResizeStyle.HeaderSize);
@@ -437,7 +437,7 @@ namespace Belvevik.LogViewer.View
 					// checkbox area is not filled.
 					var size = _markImageList.ImageSize;
 					rect.X += size.Width + 1;
-					rect.Width -= size.Width - 5;
+					rect.Width -= size.Width + 1;
 				}
 
 				Brush brush;

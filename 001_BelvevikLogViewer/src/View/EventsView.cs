@@ -329,14 +329,14 @@ namespace Belvevik.LogViewer.View
         /// </summary>
         private void _changeListEvents(LogEventsDescription data)
         {
-            _plcs = data.Plcs;
-            _books = data.Books;
-
             // Отменяем подписку на изменения
             foreach (var plc in _plcs)
                 plc.PropertyChange -= _sourcePropertyChange;
             foreach (var evt in _books)
                 evt.PropertyChange -= _sourcePropertyChange;
+
+            _plcs = data.Plcs;
+            _books = data.Books;
 
             // Подписываемся на изменения
             foreach (var plc in _plcs)
@@ -680,8 +680,11 @@ namespace Belvevik.LogViewer.View
                     if (page != null)
                     {
                         if (query.IsDirty || query.IsEmpty || !query.Checked)
+                        {
                             // Закладка изменилась или не проверяется
                             _tab.TabPages.Remove(page);
+                            page.Dispose();
+                        }
                         else if (page.Controls[0] is EventsGrid tabGrid && tabGrid.Values != query.Result.Events)
                             tabGrid.Values = query.Result.Events;
                         continue;

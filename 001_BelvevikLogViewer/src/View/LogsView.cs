@@ -108,6 +108,7 @@ namespace Belvevik.LogViewer.View
             resources.ApplyResources(_menuRemove, "_menuRemove");
             resources.ApplyResources(_menu, "_menu");
             resources.ApplyResources(_menuCopy, "_menuCopy");
+            resources.ApplyResources(_menuCut, "_menuCut");
             resources.ApplyResources(_menuPaste, "_menuPaste");
             resources.ApplyResources(_menuSplitterCheck, "_menuSplitterCheck");
             resources.ApplyResources(_menuCheckAll, "_menuCheckAll");

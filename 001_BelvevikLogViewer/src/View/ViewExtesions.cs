@@ -45,7 +45,8 @@ namespace Belvevik.LogViewer.View {
         // the order of states, so a state's index is its position in states plus the count of
         // images already in the list.
         Bitmap stateBitmap = new Bitmap(stateImageList.ImageSize.Width, stateImageList.ImageSize.Height);
-        CheckBoxRenderer.DrawCheckBox(Graphics.FromImage(stateBitmap), new Point(0, 1), state);
+        using(Graphics graphics = Graphics.FromImage(stateBitmap))
+          CheckBoxRenderer.DrawCheckBox(graphics, new Point(0, 1), state);
         stateImageList.Images.Add(stateBitmap);
       }
       return stateImageList;

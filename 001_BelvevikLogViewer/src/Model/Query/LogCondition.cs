@@ -168,7 +168,9 @@ namespace Belvevik.LogViewer.Model.Query
         {
             writer.WriteAttributeString(Resources.XmlAttributeType, _valueType.ToString());
             writer.WriteAttributeString(Resources.XmlAttributeCondition, _conditionType.ToString());
-            writer.WriteAttributeString(Resources.XmlAttributeValue, _value.ToString());
+            // A date keeps its fractions of a second in the round-trip format, which reads back in any
+            // culture; a missing value is written empty.
+            writer.WriteAttributeString(Resources.XmlAttributeValue, _value is DateTime date ? date.ToString("o") : _value?.ToString());
             //
             Conditions.WriteXml(writer);
         }

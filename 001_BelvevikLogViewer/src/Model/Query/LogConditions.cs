@@ -90,6 +90,9 @@ namespace Belvevik.LogViewer.Model.Query
             moveCondition.Owner = this;
             //
             GetQuery().UpdateCondition();
+            // A condition taken from another query changes that query's result too.
+            if (owner.GetQuery() != GetQuery())
+                owner.GetQuery().UpdateCondition();
         }
 
         public override void Dispose()

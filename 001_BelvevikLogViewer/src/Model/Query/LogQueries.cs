@@ -42,7 +42,8 @@ namespace Belvevik.LogViewer.Model.Query
         public void ReadXml(XmlReader reader)
         {
             // Any existing queries are disposed and cleared before reading, so loading replaces
-            // them rather than merging.
+            // them rather than merging, and their numbers are given back to the shared counter.
+            LogQuery.LogQueriesCount -= Queries.Count;
             Dispose();
             Name = reader.GetAttribute(Resources.XmlAttributeName);
             Queries.ReadXml(reader, () => new LogQuery(this));

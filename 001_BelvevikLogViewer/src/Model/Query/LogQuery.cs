@@ -30,6 +30,10 @@ namespace Belvevik.LogViewer.Model.Query
       public DateTime MinDate { get; private set; } = DateTime.MinValue;
       public DateTime MaxDate { get; private set; } = DateTime.MinValue;
       public bool IsDirty { get; private set; } = true;
+      /// <summary>
+      /// Counts the resets, so a filter can tell that conditions or events changed while it ran.
+      /// </summary>
+      private int _clearCount;
 
       public LogQuery( LogEntity owner )
          : base( owner )
@@ -147,6 +151,7 @@ namespace Belvevik.LogViewer.Model.Query
          MinDate = DateTime.MinValue;
          MaxDate = DateTime.MinValue;
          IsDirty = true;
+         _clearCount++;
       }
 
       /// <summary>
@@ -231,7 +236,8 @@ namespace Belvevik.LogViewer.Model.Query
       }
 
       /// <summary>
-      /// The returned task ends with the filter, and IsDirty stays true until then.
+      /// The returned task ends with the filter, and IsDirty stays true until then, or after it
+      /// when the query was reset while the filter ran.
       /// </summary>
       public async Task Filtering()
       {
@@ -239,6 +245,7 @@ namespace Belvevik.LogViewer.Model.Query
             return;
 
          _clear();
+         var clearCount = _clearCount;
          var model = ( (LogModel)( (LogQueries)this.Owner ).Owner );
 
          Result.Initialize( model.Events );
@@ -250,6 +257,9 @@ namespace Belvevik.LogViewer.Model.Query
 
          // Conditions run in parallel only when there are more than 100 events.
          var events = await FilteringConditionsAsync( Conditions, Result.Events, Result.Events.Length > 100 );
+         // A result of conditions or events that changed meanwhile is dropped.
+         if ( clearCount != _clearCount )
+            return;
 
          var plcSet = new HashSet<LogPlc>();
          var fileSet = new HashSet<LogFile>();

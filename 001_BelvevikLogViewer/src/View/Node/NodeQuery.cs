@@ -72,7 +72,8 @@ namespace Belvevik.LogViewer.View.Node {
 
 		private void _checkState () {
 			// A checked query that became dirty is unchecked; when frozen the check is cleared
-			// without the usual change path, then the parent is updated by hand.
+			// without the usual change path, then the parent is updated by hand. A checked query
+			// that is not dirty keeps its check.
 			if (Checked && Query.IsDirty) {
 				if (IsFreeze) {
 					SetChecked (false);
@@ -80,7 +81,7 @@ namespace Belvevik.LogViewer.View.Node {
 				} else {
 					Checked = false;
 				}
-			} else {
+			} else if (!Checked) {
 				State = NodeCheckState.None;
 				SetCheckParent ();
 			}

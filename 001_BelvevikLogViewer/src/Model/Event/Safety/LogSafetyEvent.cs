@@ -108,11 +108,11 @@ namespace Belvevik.LogViewer.Model.Event.Safety
 
       public LogSafetyEvent[] GetEvents()
       {
-         // Timestamps before 1971 are ignored for MinDate. If no record is later than that, Min()
-         // throws on the empty sequence, as does Max() when there are no records at all.
+         // Timestamps before 1971 are ignored for MinDate. If no record is later than that,
+         // MinDate is DateTime.MinValue, as is MaxDate when there are no records at all.
          _file.MinDate = _fileSystem.DataRecords.Where( logEvent => logEvent.Record.MessageDateTime > new DateTime( 1971, 1, 1 ) )
-                                   .Select( logEvent => logEvent.Record.MessageDateTime ).Min();
-         _file.MaxDate = _fileSystem.DataRecords.Select( logEvent => logEvent.Record.MessageDateTime ).Max();
+                                   .Select( logEvent => logEvent.Record.MessageDateTime ).DefaultIfEmpty().Min();
+         _file.MaxDate = _fileSystem.DataRecords.Select( logEvent => logEvent.Record.MessageDateTime ).DefaultIfEmpty().Max();
          var rc = _fileSystem.DataRecords.Select( logEvent => LogSafetyEvent.Create( _file, logEvent ) ).ToArray();
          // A log with no records gives null instead of an empty array.
          if ( rc.Length == 0 )
