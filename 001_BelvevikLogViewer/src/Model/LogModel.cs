@@ -1013,14 +1013,9 @@ namespace Belvevik.LogViewer.Model
             // returned so equal texts share one object.
             lock (_stringsHash)
             {
-                if (_stringsHash.TryGetValue(msg, out var result))
+                if (!_stringsHash.TryGetValue(msg, out var result))
                 {
-                    return result;
-                }
-
-                if (!_stringsHash.Add(result = msg))
-                {
-                    _ = _stringsHash.TryGetValue(msg, out result);
+                    _stringsHash.Add(result = msg);
                 }
 
                 return result;
