@@ -1,5 +1,3 @@
-using static SafetyLog.Functions;
-
 namespace SafetyLog.Model.SystemStatus
 {
     /// <summary>

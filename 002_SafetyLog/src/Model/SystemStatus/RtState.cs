@@ -1,5 +1,4 @@
 using SafetyLog.Consts;
-using static SafetyLog.Functions;
 
 namespace SafetyLog.Model.SystemStatus
 {

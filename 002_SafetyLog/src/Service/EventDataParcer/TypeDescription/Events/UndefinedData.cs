@@ -1,7 +1,6 @@
 using System.Collections;
 using System.ComponentModel;
 using System.Globalization;
-using SafetyLog.Service.EventDataParcer.TypeDescription.Events;
 
 namespace SafetyLog.Service.EventDataParcer.TypeDescription.Events
 {

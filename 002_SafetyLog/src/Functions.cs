@@ -1,5 +1,0 @@
-namespace SafetyLog;
-
-public static class Functions
-{
-}
