@@ -19,8 +19,8 @@ namespace SafetyLog.Service.EventDataParcer
         /// Both description sets load once on first use; a failed load is retried on the next
         /// access because nothing is cached.
         /// </summary>
-        private static List<LogType> LogTypes => _logTypes ?? (_logTypes = SafetyDescriptionParser<LogType>.ParseXml("./TypeDescription/Events"));
-        private static IEnumerable<enumerator> Enumerators => _enumerators ?? (_enumerators = SafetyDescriptionParser<enumerator>.ParseXml("./TypeDescription/Enums"));
+        private static List<LogType> LogTypes => _logTypes ?? (_logTypes = SafetyDescriptionParser<LogType>.ParseXml(Constants.EventsDescriptionPath));
+        private static IEnumerable<enumerator> Enumerators => _enumerators ?? (_enumerators = SafetyDescriptionParser<enumerator>.ParseXml(Constants.EnumsDescriptionPath));
 
         private static Assembly _typeDescriptionAssembly;
         /// <summary>
@@ -127,40 +127,40 @@ namespace SafetyLog.Service.EventDataParcer
 
             // A block that names this exact module id wins; otherwise a block listed for module -1
             // is used as the fallback for any module.
-            var data2 = logType.modulesData
+            var moduleData = logType.modulesData
                 .FirstOrDefault(logTypeModulesData => logTypeModulesData.module.Any(module => module.id == moduleId))
                     ?? logType.modulesData
                         .FirstOrDefault(logTypeModulesData => logTypeModulesData.module.Any(module => module.id == -1));
 
             // When the fallback block was chosen, FirstOrDefault finds no match and yields 0,
             // which maps to "any" below; a missing block gives null, also "any".
-            var id = data2?.module.Select(module => module.id).FirstOrDefault(@in => @in == moduleId).ToString();
+            var id = moduleData?.module.Select(module => module.id).FirstOrDefault(listedId => listedId == moduleId).ToString();
             switch (id)
             {
                 case "-1":
                 case "0":
                 case null:
-                    id = "any";
+                    id = Constants.AnyConst;
                     break;
             }
 
-            if (data2 == null)
+            if (moduleData == null)
                 return new UndefinedData($"Description of this Event data for module id={moduleId} not found", "Please check the description files",
                     $"Описание данных данного события для модуля id={moduleId} не найдено", "Пожалуйста, проверьте файлы описания");
 
             // A module block with no data entries decodes to null, not to UndefinedData.
-            if (data2.data == null)
+            if (moduleData.data == null)
                 return null;
 
             Type objectType;
-            if (data2.data.All(logTypeData => logTypeData.loggerVersion != loggerVersion))
+            if (moduleData.data.All(logTypeData => logTypeData.loggerVersion != loggerVersion))
             {
-                if (data2.data.All(logTypeData => logTypeData.loggerVersion != "any"))
+                if (moduleData.data.All(logTypeData => logTypeData.loggerVersion != Constants.AnyConst))
                     return new UndefinedData("Data description for this Event version (v=" + loggerVersion + ") not found", "Please check the description files",
                         "Описание данных для данной версии события (v=" + loggerVersion + ") не найдено", "Пожалуйста, проверьте файлы описания");
                 // Generated type names follow "{event}_{module}_{version}"; with no entry for this
                 // version, the "any" version entry is used.
-                objectType = TypeDescriptionAssembly.GetTypes().First(type => logType.events.Any(@event => $"{@event.name}_{id}_any" == type.Name));
+                objectType = TypeDescriptionAssembly.GetTypes().First(type => logType.events.Any(@event => $"{@event.name}_{id}_{Constants.AnyConst}" == type.Name));
             }
             else
                 objectType = TypeDescriptionAssembly.GetTypes().First(type => logType.events.Any(@event => $"{@event.name}_{id}_{loggerVersion}" == type.Name));

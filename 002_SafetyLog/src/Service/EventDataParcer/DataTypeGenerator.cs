@@ -125,7 +125,7 @@ namespace SafetyLog.Service.EventDataParcer
         /// </summary>
         private static CodeTypeDeclaration _generateStruct(long moduleId, Event @event, Data data)
         {
-            string moduleName = moduleId < 0 ? "any" : moduleId.ToString();
+            string moduleName = moduleId < 0 ? Constants.AnyConst : moduleId.ToString();
             CodeTypeDeclaration @struct = new CodeTypeDeclaration($"{@event.name}_{moduleName}_{data.loggerVersion}")
             {
                 Attributes = MemberAttributes.Public,
@@ -331,9 +331,9 @@ namespace SafetyLog.Service.EventDataParcer
 
         private static CodeNamespace _generateBitFieldTypes(IEnumerable<LogType> logTypes)
         {
-            CodeNamespace structTypesNamespace = new CodeNamespace("SafetyLog.Service.EventDataParcer.BitFieldTypes");
-            structTypesNamespace.Imports.AddRange(Namespaces);
-            structTypesNamespace.Imports.Add(new CodeNamespaceImport("SafetyLog.Service.EventDataParcer.Enums"));
+            CodeNamespace bitFieldTypesNamespace = new CodeNamespace("SafetyLog.Service.EventDataParcer.BitFieldTypes");
+            bitFieldTypesNamespace.Imports.AddRange(Namespaces);
+            bitFieldTypesNamespace.Imports.Add(new CodeNamespaceImport("SafetyLog.Service.EventDataParcer.Enums"));
             CodeAttributeDeclarationCollection typeAttributes = new CodeAttributeDeclarationCollection();
             CodeAttributeDeclaration typeConverterAttribute = new CodeAttributeDeclaration(
                     "TypeConverterAttribute",
@@ -345,14 +345,14 @@ namespace SafetyLog.Service.EventDataParcer
             // class. A negative module id is written as "any". All classes share one
             // attribute collection, which carries an ExpandableObjectConverter so a property grid
             // can expand them.
-            structTypesNamespace.Types.AddRange(
+            bitFieldTypesNamespace.Types.AddRange(
                 logTypes.SelectMany(type => type.modulesData, (type, modulesData) => new { type, modulesData })
                 .Where(e => e.modulesData.data != null)
                 .SelectMany(e => e.modulesData.module, (e, module) => new { e, module })
                 .SelectMany(e => e.e.modulesData.data, (e, data) => new { e, data })
                 .SelectMany(e => e.data.field, (e, fields) => new { e, fields })
                 .Where(e => e.fields.Items.Any(i => i is BitFields))
-                .Select(e => new { e, moduleId = e.e.e.module.id < 0 ? "any" : e.e.e.module.id.ToString() })
+                .Select(e => new { e, moduleId = e.e.e.module.id < 0 ? Constants.AnyConst : e.e.e.module.id.ToString() })
                 .Select(e => new { e, className = $"{e.e.fields.name}_Bits_{e.moduleId}_{e.e.e.data.loggerVersion}" })
                 .Select(e => new { e, bitFieldClass = _generateBitFieldClass(e.className, e.e.e.fields) })
                 .Select(e => new { e, bitFieldClass = e.bitFieldClass.CustomAttributes = typeAttributes })
@@ -360,7 +360,7 @@ namespace SafetyLog.Service.EventDataParcer
                 .ToArray());
 
 
-            return structTypesNamespace;
+            return bitFieldTypesNamespace;
         }
 
         private static CodeTypeDeclaration _generateBitFieldClass(String name, DataField data)
