@@ -6,8 +6,6 @@ using SafetyLog.Service.EventDataParcer.TypeDescription.Events;
 
 namespace SafetyLog.Model
 {
-    
-    
     public readonly struct LogEvent
     {
         public LogEvent(SafetyFileSystem fs, DataRecord dataRecord, SessionStatus sessionStatus, int position)

@@ -2,18 +2,18 @@ using SafetyLog.Consts;
 
 namespace SafetyLog.Model.SystemStatus
 {
+    /// <summary>
+    /// Readonly with no setter; field order and widths follow the logged runtime state layout,
+    /// so reordering changes how data is read.
+    /// </summary>
     public struct RtState
     {
-        /// <summary>
-        /// Readonly with no setter; field order and widths follow the logged runtime state layout,
-        /// so reordering changes how data is read.
-        /// </summary>
         public readonly ulong RtAppSign;
         public readonly ulong RtCrc;
         /// <summary>
         /// Runtime state, polled.
         /// </summary>
-        public readonly RuntimeState RtStatus;        //runtime state polling
+        public readonly RuntimeState RtStatus;
         public readonly uint RtAttributes;            //property bits
         public readonly ushort RtTextSize;            //actual runtime code size
         public readonly ushort RtRoSize;
@@ -22,7 +22,7 @@ namespace SafetyLog.Model.SystemStatus
         /// Timings of the runtime steps; RtFsoeTime and RtVarsSendTime follow as further step
         /// timings.
         /// </summary>
-        public readonly ushort RtTime;                //timings of the runtime steps
+        public readonly ushort RtTime;
         public readonly ushort RtFsoeTime;
         public readonly ushort RtVarsSendTime;
         public readonly ulong RtForceOverTime;

@@ -450,23 +450,23 @@ namespace SafetyLog.Service.EventDataParcer
         {
             switch (type)
             {
-                case FieldTypeEnum.@sbyte://sbyte
+                case FieldTypeEnum.@sbyte:
                     return typeof(sbyte);
-                case FieldTypeEnum.@byte://byte
+                case FieldTypeEnum.@byte:
                     return typeof(byte);
-                case FieldTypeEnum.@ushort://ushort
+                case FieldTypeEnum.@ushort:
                     return typeof(ushort);
-                case FieldTypeEnum.@short://short
+                case FieldTypeEnum.@short:
                     return typeof(short);
-                case FieldTypeEnum.@int://int
+                case FieldTypeEnum.@int:
                     return typeof(int);
-                case FieldTypeEnum.@uint://uint
+                case FieldTypeEnum.@uint:
                     return typeof(uint);
-                case FieldTypeEnum.@long://long
+                case FieldTypeEnum.@long:
                     return typeof(long);
-                case FieldTypeEnum.@ulong://ulong
+                case FieldTypeEnum.@ulong:
                     return typeof(ulong);
-                case FieldTypeEnum.@string://string
+                case FieldTypeEnum.@string:
                     return typeof(string);
                 // DateTime values are stored as ulong and converted in the property getter.
                 case FieldTypeEnum.DateTime:
