@@ -402,7 +402,7 @@ namespace SafetyLog.Service.EventDataParcer
                 if (field.enumName != null)
                 {
                     property.Type = new CodeTypeReference(field.enumName);
-                    property.GetStatements.Add(new CodeMethodReturnStatement(new CodeCastExpression(field.enumName ?? "", retExpression)));
+                    property.GetStatements.Add(new CodeMethodReturnStatement(new CodeCastExpression(field.enumName, retExpression)));
                 }
                 else
                 {
