@@ -6,11 +6,8 @@ using Belvevik.LogViewer.Properties;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.IO;
-using System.Security.Policy;
 using System.Linq;
-using String = System.String;
 using System.Windows.Forms;
 using System.Globalization;
 using System.ComponentModel;
@@ -61,9 +58,9 @@ namespace Belvevik.LogViewer.Model
 
             // On equal start, name and path, a file whose path carries a date value sorts before
             // one without it (0 versus 1).
-            var _x = x.FilePath.ExistValue(LogPath.PathType.Date) ? 0 : 1;
-            var _y = y.FilePath.ExistValue(LogPath.PathType.Date) ? 0 : 1;
-            result = _x - _y;
+            var xDateRank = x.FilePath.ExistValue(LogPath.PathType.Date) ? 0 : 1;
+            var yDateRank = y.FilePath.ExistValue(LogPath.PathType.Date) ? 0 : 1;
+            result = xDateRank - yDateRank;
 
             if (result == 0)
             {
@@ -375,7 +372,7 @@ namespace Belvevik.LogViewer.Model
                         break;
 
                     case "Plcs":
-                        Plcs.ReadXml(reader, () => new LogPlc(this, String.Empty));
+                        Plcs.ReadXml(reader, () => new LogPlc(this, string.Empty));
                         break;
 
                     // Columns are read into a temporary list and then replace the shared column
@@ -680,7 +677,7 @@ namespace Belvevik.LogViewer.Model
         ///  Добавляемый
         ///  <see cref="LogFile">журнал событий</see>
         /// </param>
-        public void _addChangedFile(int state, LogFile file)
+        public void AddChangedFile(int state, LogFile file)
         {
             // State 0 collects added files and state 1 removed ones. The list is created on first
             // use, so a null slot means "no changes of this kind".
@@ -830,7 +827,7 @@ namespace Belvevik.LogViewer.Model
             {
                 index = ~index;
                 ParsedFiles.Insert(index, file);
-                _addChangedFile(0, file);
+                AddChangedFile(0, file);
             }
 
             // An already present file just gains another owning book, so one file can be shared by
@@ -875,7 +872,7 @@ namespace Belvevik.LogViewer.Model
             // queued as removed.
             if (file.IsParsed)
             {
-                _addChangedFile(1, file);
+                AddChangedFile(1, file);
             }
         }
 

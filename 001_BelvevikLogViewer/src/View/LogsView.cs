@@ -95,7 +95,7 @@ namespace Belvevik.LogViewer.View
 
         internal void UpdateLanguage()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LogsView));
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(LogsView));
 
             resources.ApplyResources(_tools, "_tools");
             resources.ApplyResources(_toolOpenFolder, "_toolOpenFolder");
@@ -153,19 +153,19 @@ namespace Belvevik.LogViewer.View
                 return;
             
             NodeLog log = (NodeLog)node.Tag;
-            NodeLogType tp = log.LogType;
-            switch (tp)
+            NodeLogType type = log.LogType;
+            switch (type)
             {
                 case NodeLogType.Model:
                 case NodeLogType.Plc:
-                    foreach (string fd in SelectedPathEditor.GetPaths(Settings.Default.LastFolder))
-                        if (Helper.LogModel.FindPlcByPath(fd).Count == 0)
+                    foreach (string folder in SelectedPathEditor.GetPaths(Settings.Default.LastFolder))
+                        if (Helper.LogModel.FindPlcByPath(folder).Count == 0)
                         {
                             // A Model node adds at -1; a Plc node inserts the new controller just
                             // after itself. Folders already loaded are skipped, so duplicates are
                             // never added.
-                            Helper.LogModel.AddPlc(fd, tp == NodeLogType.Model ? -1 : log.Node.Index + 1);
-                            Settings.Default.LastFolder = fd;
+                            Helper.LogModel.AddPlc(folder, type == NodeLogType.Model ? -1 : log.Node.Index + 1);
+                            Settings.Default.LastFolder = folder;
                         }
                     break;
                 
@@ -196,35 +196,35 @@ namespace Belvevik.LogViewer.View
                 return;
 
             NodeLog nl = node.NodeLog();
-            Action ac;
+            Action remove;
             switch (nl.LogType)
             {
                 case NodeLogType.Plc:
-                    ac = () => Helper.LogModel.RemovePlc((LogPlc)nl.Log);
+                    remove = () => Helper.LogModel.RemovePlc((LogPlc)nl.Log);
                     break;
                 // Top-level books owned by the model have no remove action, so they fall to the
                 // default case and are never removed.
                 case NodeLogType.Book when nl.Log.Owner != Helper.LogModel:
-                    ac = () => ((LogBook)nl.Log.Owner).RemoveBook((LogBook)nl.Log);
+                    remove = () => ((LogBook)nl.Log.Owner).RemoveBook((LogBook)nl.Log);
                     break;
                 case NodeLogType.Query:
-                    ac = () => ((LogQueries)nl.Log.Owner).RemoveQuery((LogQuery)nl.Log);
+                    remove = () => ((LogQueries)nl.Log.Owner).RemoveQuery((LogQuery)nl.Log);
                     break;
                 case NodeLogType.Condition:
-                    ac = () => ((LogConditions)nl.Log.Owner).RemoveCondition((LogCondition)nl.Log);
+                    remove = () => ((LogConditions)nl.Log.Owner).RemoveCondition((LogCondition)nl.Log);
                     break;
                 default:
-                    ac = null;
+                    remove = null;
                     break;
             }
             // The question text holds a "*" placeholder that is replaced by the node text. No is
             // the default button, so Enter does not remove.
-            if (ac == null || MessageBox.Show(this, Resources.LP_RemoveNodeQuest.Replace("*", nl.Text), Resources.LP_RemoveNode, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+            if (remove == null || MessageBox.Show(this, Resources.LP_RemoveNodeQuest.Replace("*", nl.Text), Resources.LP_RemoveNode, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
                 return;
 
             // Unchecked before removal, so check state is cleared while the item still exists.
             nl.Checked = false;
-            ac();
+            remove();
         }
 
         public void OpenPlcFolder()
@@ -242,11 +242,11 @@ namespace Belvevik.LogViewer.View
         {
             // Toolbar arrow buttons are turned into Ctrl+arrow key presses so they share the
             // reorder logic in the key handler.
-            Keys kd = sender == _toolUp ? Keys.Up : sender == _toolDown ? Keys.Down : sender == _toolLeft ? Keys.Left : sender == _toolRight ? Keys.Right : 0;
-            if (kd == 0)
+            Keys keys = sender == _toolUp ? Keys.Up : sender == _toolDown ? Keys.Down : sender == _toolLeft ? Keys.Left : sender == _toolRight ? Keys.Right : 0;
+            if (keys == 0)
                 return;
-            kd |= Keys.Control;
-            _treeViewKeyDown(sender, new KeyEventArgs(kd));
+            keys |= Keys.Control;
+            _treeViewKeyDown(sender, new KeyEventArgs(keys));
         }
 
         private void MenuRemove(object sender, EventArgs e)
@@ -440,9 +440,9 @@ namespace Belvevik.LogViewer.View
                 _menuCheckAll.Enabled = log.State != NodeCheckState.Check;
                 // Anything at or under a Plc node is fixed structure: it cannot be copied or
                 // pasted, and only a Plc itself can be removed. Model and Plc can add controllers.
-                NodeLog nrt = _rootNode(NodeLogType.Plc, node);
+                NodeLog plcNode = _rootNode(NodeLogType.Plc, node);
                 if (log.LogType == NodeLogType.Model ||
-                    nrt != null && nrt.LogType == NodeLogType.Plc)
+                    plcNode != null && plcNode.LogType == NodeLogType.Plc)
                 {
                     _menuRemove.Visible = log.LogType == NodeLogType.Plc;
                     _menuSplitterCheck.Visible =
@@ -550,12 +550,12 @@ namespace Belvevik.LogViewer.View
                 node.Text = nd.Text;
 
             Font font = node.NodeFont ?? node.TreeView.Font;
-            Size tst = System.Windows.Forms.TextRenderer.MeasureText(node.Text, font);
+            Size textSize = TextRenderer.MeasureText(node.Text, font);
             TreeNodeStates state = e.State;
 
             Graphics gr = e.Graphics;
             Rectangle r = node.Bounds;
-            r.Width = tst.Width;
+            r.Width = textSize.Width;
             Color fore = Enabled ? SystemColors.HighlightText : SystemColors.GrayText;
             if ((state & TreeNodeStates.Selected) != 0)
             {
@@ -580,7 +580,7 @@ namespace Belvevik.LogViewer.View
             // One-pixel offset lines the text up with the default rendering; the focus rectangle
             // below takes the pixel back.
             r.Y += 1;
-            System.Windows.Forms.TextRenderer.DrawText(gr, node.Text, font, r, fore, TextFormatFlags.NoPrefix);
+            TextRenderer.DrawText(gr, node.Text, font, r, fore, TextFormatFlags.NoPrefix);
 
             if ((state & TreeNodeStates.Focused) != 0)
                 gr.DrawRectangle(SystemPens.WindowFrame, new Rectangle(r.X, r.Y - 1, r.Width - 1, r.Height - 1));
@@ -653,19 +653,19 @@ namespace Belvevik.LogViewer.View
         {
             Point pt = _tree.PointToClient(new Point(e.X, e.Y));
             TreeNode node = _tree.GetNodeAt(pt);
-            if (e.Data.GetData(DataFormats.FileDrop) is string[] ss)
+            if (e.Data.GetData(DataFormats.FileDrop) is string[] paths)
             {
                 if (node == null || node.NodeLog().LogType != NodeLogType.Plc)
                     node = _findNode(node, NodeLogType.Plc);
                 // With no Plc under the drop point, the start index is negative, one per dropped
-                // path, counting up from -ss.Length. Otherwise new controllers are inserted at the
+                // path, counting up from -paths.Length. Otherwise new controllers are inserted at the
                 // Plc's index onward, in drop order.
-                int idx = node?.Index ?? -ss.Length;
-                foreach (string fd in ss)
-                    if ((File.GetAttributes(fd) & FileAttributes.Directory) != 0 && Helper.LogModel.FindPlcByPath(fd).Count == 0)
+                int idx = node?.Index ?? -paths.Length;
+                foreach (string path in paths)
+                    if ((File.GetAttributes(path) & FileAttributes.Directory) != 0 && Helper.LogModel.FindPlcByPath(path).Count == 0)
                     {
-                        Helper.LogModel.AddPlc(fd, idx++);
-                        Settings.Default.LastFolder = fd;
+                        Helper.LogModel.AddPlc(path, idx++);
+                        Settings.Default.LastFolder = path;
                     }
             }
             else
@@ -706,7 +706,7 @@ namespace Belvevik.LogViewer.View
 
             LogFile log = ((NodeFile)_lastSelectedNode).File;
             log.MarkAsUnparced();
-            Helper.LogModel._addChangedFile(0, log);
+            Helper.LogModel.AddChangedFile(0, log);
             Helper.LogModel.UpdateEvents();
         }
 
