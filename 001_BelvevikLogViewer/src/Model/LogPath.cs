@@ -42,42 +42,42 @@ namespace Belvevik.LogViewer.Model
 
 		public string NameExt
 		{
-			get { return FullPath.Substring(_pathPositionLengths[2]); }
+			get { return FullPath.Substring(_pathPositionLengths[(int)PathType.Name]); }
 		}
 
 		public string FullName
 		{
-			get { return FullPath.Substring(0, _pathPositionLengths[2] + _pathPositionLengths[3]); }
+			get { return FullPath.Substring(0, _pathPositionLengths[(int)PathType.Name] + _pathPositionLengths[(int)PathType.Name + 1]); }
 		}
 
 		public string Path
 		{
-			get { return FullPath.Substring(_pathPositionLengths[0], _pathPositionLengths[1]); }
+			get { return FullPath.Substring(_pathPositionLengths[(int)PathType.Path], _pathPositionLengths[(int)PathType.Path + 1]); }
 		}
 
 		public string Name
 		{
-			get { return FullPath.Substring(_pathPositionLengths[2], _pathPositionLengths[3]); }
+			get { return FullPath.Substring(_pathPositionLengths[(int)PathType.Name], _pathPositionLengths[(int)PathType.Name + 1]); }
 		}
 
 		public string Extra
 		{
-			get { return FullPath.Substring(_pathPositionLengths[4], _pathPositionLengths[5]); }
+			get { return FullPath.Substring(_pathPositionLengths[(int)PathType.Extra], _pathPositionLengths[(int)PathType.Extra + 1]); }
 		}
 
 		public string Date
 		{
-			get { return FullPath.Substring(_pathPositionLengths[6], _pathPositionLengths[7]); }
+			get { return FullPath.Substring(_pathPositionLengths[(int)PathType.Date], _pathPositionLengths[(int)PathType.Date + 1]); }
 		}
 
 		public string Time
 		{
-			get { return FullPath.Substring(_pathPositionLengths[8], _pathPositionLengths[9]); }
+			get { return FullPath.Substring(_pathPositionLengths[(int)PathType.Time], _pathPositionLengths[(int)PathType.Time + 1]); }
 		}
 
 		public string Extension
 		{
-			get { return FullPath.Substring(_pathPositionLengths[10], _pathPositionLengths[11]); }
+			get { return FullPath.Substring(_pathPositionLengths[(int)PathType.Extension], _pathPositionLengths[(int)PathType.Extension + 1]); }
 		}
 
 		public bool ExistValue(PathType pathType)
@@ -144,7 +144,7 @@ namespace Belvevik.LogViewer.Model
 					position = group.Index;
 					length = group.Length;
 					// A trailing separator is left out of the group length.
-					if (length > 0 && _path[position + length - 1] == '\\')
+					if (length > 0 && _path[position + length - 1] == Separator)
 						--length;
 				}
 

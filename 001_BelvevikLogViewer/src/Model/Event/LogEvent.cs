@@ -3,7 +3,6 @@ using Belvevik.LogViewer.Properties;
 using Belvevik.LogViewer.Services;
 using System;
 using System.Text.RegularExpressions;
-using LogEventType = Belvevik.LogViewer.Model.Event.LogEventValueType;
 
 namespace Belvevik.LogViewer.Model.Event
 {
@@ -27,22 +26,22 @@ namespace Belvevik.LogViewer.Model.Event
       public override int Error { get; }
       public override int State { get; }
 
-      public override object this[LogEventType idx]
+      public override object this[LogEventValueType idx]
       {
          get
          {
             object rc;
             switch ( idx )
             {
-               case LogEventType.Error:
+               case LogEventValueType.Error:
                   rc = Error;
                   break;
 
-               case LogEventType.Task:
+               case LogEventValueType.Task:
                   rc = Task;
                   break;
 
-               case LogEventType.State:
+               case LogEventValueType.State:
                   // State is returned as a string, as the base indexer returns it.
                   rc = State.ToString();
                   break;
@@ -116,8 +115,8 @@ namespace Belvevik.LogViewer.Model.Event
          Text = Helper.LogModel.GetString( text );
          Position = filePosition;
 
-         // The priority is held in the low three bits (0x07), so its values must stay below 8 to
-         // avoid clashing with the flag bits.
+         // The priority is held in the low three bits (PriorityMask), so its values must stay below
+         // 8 to avoid clashing with the flag bits.
          _eventState = (LogEventState)priority;
          if ( violationOrder )
             _eventState |= LogEventState.ViolationOrder;
@@ -139,40 +138,40 @@ namespace Belvevik.LogViewer.Model.Event
       public TimeSpan RefTime => ( ( (LogPlc)File.Owner ).Offset.UpdateDate( DateMessage )
                                   - ( (LogModel)File.Owner.Owner ).BasePoint );
 
-      public LogPriority Priority => (LogPriority)( (byte)this._eventState & 0x07 );
+      public LogPriority Priority => (LogPriority)( this._eventState & LogEventState.PriorityMask );
 
       public bool ViolationOrder => ( _eventState & LogEventState.ViolationOrder ) != 0;
       public bool Checked => ( _eventState & LogEventState.Checked ) != 0;
 
-      public virtual object this[LogEventType idx]
+      public virtual object this[LogEventValueType idx]
       {
          get
          {
             switch ( idx )
             {
-               case LogEventType.Index:
+               case LogEventValueType.Index:
                   return Index;
-               case LogEventType.Date:
+               case LogEventValueType.Date:
                   return ( (LogPlc)File.Owner ).Offset.UpdateDate( DateMessage );
-               case LogEventType.OriginalDate:
+               case LogEventValueType.OriginalDate:
                   return DateMessage;
-               case LogEventType.RefTime:
+               case LogEventValueType.RefTime:
                   return RefTime;
-               case LogEventType.Text:
+               case LogEventValueType.Text:
                   return Text;
-               case LogEventType.Priority:
+               case LogEventValueType.Priority:
                   return Priority;
-               case LogEventType.ViolationOrder:
+               case LogEventValueType.ViolationOrder:
                   return ViolationOrder;
-               case LogEventType.FilePos:
+               case LogEventValueType.FilePos:
                   return Position;
-               case LogEventType.LogName:
+               case LogEventValueType.LogName:
                   return File.FilePath.Name;
-               case LogEventType.PlcName:
+               case LogEventValueType.PlcName:
                   return File.Plc.Name;
-               case LogEventType.BookName:
+               case LogEventValueType.BookName:
                   return File.FirstBook?.Path ?? "";
-               case LogEventType.State:
+               case LogEventValueType.State:
                   return State.ToString();
             }
 

@@ -15,7 +15,7 @@ namespace Belvevik.LogViewer.Model.Event.Safety
    {
       private LogSafetyEvent( LogFile file, SafetyLog.Model.LogEvent @event )
          : base( @event.Record.MessageDateTime.Ticks, @event.Record.MessageDateTime,
-                 file, @event.Record.EventDescription, (int)@event.Position,
+                 file, @event.Record.EventDescription, @event.Position,
                  false, @event.Record.errCode == 0 ? LogPriority.Information : LogPriority.Error )
       {
          Task = $"{@event.Record.sessionId} {@event.Status}";
