@@ -32,7 +32,7 @@ namespace Belvevik.LogViewer.View.Node
 
     public override string Text
     {
-      get { return ((LogBook)Log).Name; }
+      get { return Book.Name; }
     }
 
     public override object Property
@@ -164,7 +164,7 @@ namespace Belvevik.LogViewer.View.Node
       while (addition < parent.Node.Nodes.Count && parent.Node.Nodes[addition].NodeLog().LogType != NodeLogType.Book) addition++;
       if (position < addition) position = addition;
 
-      ((LogBook)parent.Log).MoveBook((LogBook)Log, position - addition);
+      ((LogBook)parent.Log).MoveBook(Book, position - addition);
       // The model is updated first, then the existing TreeNode is detached and reinserted at the
       // new position.
       Node.Parent.Nodes.RemoveAt(Node.Index);

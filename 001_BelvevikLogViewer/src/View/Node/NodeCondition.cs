@@ -25,7 +25,7 @@ namespace Belvevik.LogViewer.View.Node
         {
             // A state image index of -1 hides the checkbox, so conditions take no part in the
             // check cascade.
-            Node.StateImageIndex = -1;
+            Node.StateImageIndex = (int)NodeCheckState.Unknown;
             Condition = owner;
             _setEvents = false;
             // Subscribes to the model objects that the condition's value type depends on; the flag
@@ -219,7 +219,7 @@ namespace Belvevik.LogViewer.View.Node
                 return this;
             // The model is moved first, then the tree node is detached and reinserted at the same
             // position to keep both in sync.
-            conditions.MoveCondition((Model.Query.LogCondition)Log, position);
+            conditions.MoveCondition(Condition, position);
 
             Node.Parent.Nodes.RemoveAt(Node.Index);
             parent.Node.Nodes.Insert(position, Node);
@@ -260,10 +260,9 @@ namespace Belvevik.LogViewer.View.Node
             // Adding to the model creates the new node at the position through the change event,
             // so it is read back from the tree afterwards.
             parentCond.AddCondition(position, Condition);
-            var pn = parent.Node.Nodes[position];
-            var nl = (NodeCondition)pn.NodeLog();
-            nl.CopyChilds(Node.Nodes, pn);
-            return pn.NodeLog();
+            var copyNode = parent.Node.Nodes[position];
+            ((NodeCondition)copyNode.NodeLog()).CopyChilds(Node.Nodes, copyNode);
+            return copyNode.NodeLog();
         }
 
         #endregion

@@ -201,60 +201,60 @@ namespace Belvevik.LogViewer.View.Node
 
         protected virtual NodeCheckState SetChecked(bool check)
         {
-            var oldState = State; ;
+            var oldState = State;
             // An Unknown node ignores checking and reports Unknown, so parents leave it out of
             // their aggregate.
             if (oldState == NodeCheckState.Unknown)
                 return oldState;
 
-            var state = (NodeCheckState)(check ? 1 : 0);
+            var state = check ? NodeCheckState.Check : NodeCheckState.None;
             bool first = false;
             foreach (var child in Node.Nodes)
             {
                 // Children report their resulting state; equal states pass up, mixed states give
                 // PartCheck. With no countable children the requested state holds.
-                var state2 = ((TreeNode)child).NodeLog().SetChecked(check);
-                if (state2 == NodeCheckState.Unknown)
+                var childState = ((TreeNode)child).NodeLog().SetChecked(check);
+                if (childState == NodeCheckState.Unknown)
                     continue;
 
                 if (!first)
                 {
                     first = true;
-                    state = state2;
+                    state = childState;
                 }
-                else if (state != state2)
+                else if (state != childState)
                     state = NodeCheckState.PartCheck;
             }
 
-            State = oldState = state;
-            return oldState;
+            State = state;
+            return state;
         }
 
         //Обновление состояния чекбокса родительского TreeNode.
         protected void SetCheckParent()
         {
-            var ps = State;
-            var c = NodeCheckState.Unknown;
+            var state = State;
+            var childrenState = NodeCheckState.Unknown;
             //Пробегаемся по всем дочерним узлам
             foreach (TreeNode node in Node.Nodes)
             {
-                var s = node.NodeLog().State;
+                var childState = node.NodeLog().State;
                 // Unknown children are ignored; if all are Unknown the node keeps its own state
                 // instead of being overwritten.
-                if (s == NodeCheckState.Unknown) continue;
-                if (c == NodeCheckState.Unknown)
-                    c = s;
-                else if (s == NodeCheckState.PartCheck || c != s)
+                if (childState == NodeCheckState.Unknown) continue;
+                if (childrenState == NodeCheckState.Unknown)
+                    childrenState = childState;
+                else if (childState == NodeCheckState.PartCheck || childrenState != childState)
                 {
-                    c = NodeCheckState.PartCheck;
+                    childrenState = NodeCheckState.PartCheck;
                     break;
                 }
             }
 
             //Указываем состояние родительского узла
-            if (c != NodeCheckState.Unknown)
-                ps = c;
-            State = ps;
+            if (childrenState != NodeCheckState.Unknown)
+                state = childrenState;
+            State = state;
 
             //Если есть родительский узел то вначинаем обновлять и его состояние
             var parent = Node.Parent;
@@ -392,11 +392,9 @@ namespace Belvevik.LogViewer.View.Node
 
         public NodeLog FindNodeByText(string text)
         {
-            var result = Node.Nodes.Cast<TreeNode>()
+            return Node.Nodes.Cast<TreeNode>()
                 .Select(node => node.NodeLog())
                 .FirstOrDefault(nodeLog => nodeLog.Text == text);
-
-            return result;
         }
 
         #endregion

@@ -27,7 +27,7 @@ namespace Belvevik.LogViewer.View.Node
 
         public override NodeLogType LogType => NodeLogType.Plc;
 
-        public override string Text => ((Model.LogPlc)Log).Name;
+        public override string Text => Plc.Name;
 
         public override object Property => new Property.NodePlcPropertyView(this);
 
@@ -41,7 +41,7 @@ namespace Belvevik.LogViewer.View.Node
         {
             // Unchecking first releases the selection of the old files before the path changes.
             Checked = false;
-            ((Model.LogPlc)Log).ChangePath(value);
+            Plc.ChangePath(value);
         }
 
         private NodeLog _createFilePlcNode(Model.LogFile logFile, bool createFolder)
@@ -57,7 +57,7 @@ namespace Belvevik.LogViewer.View.Node
                 var indexEnd = logFile.FilePath.FullPath.Length - indexSub - 1 - logFile.FilePath.NameExt.Length - 1;
                 if (indexEnd > 0)
                 {
-                    var folders = logFile.FilePath.FullPath.Substring(indexSub + 1, indexEnd).Split('\\');
+                    var folders = logFile.FilePath.FullPath.Substring(indexSub + 1, indexEnd).Split(LogPath.Separator);
                     foreach (var folder in folders)
                     {
                         // Keeps the path prefix in step so each folder node stores its full path.

@@ -15,7 +15,7 @@ namespace Belvevik.LogViewer.View.Node
         /// <summary>
         /// Shows only the file name and extension, since folder nodes above carry the path.
         /// </summary>
-        public override string Text => ((Model.LogFile)Log).FilePath.NameExt;
+        public override string Text => File.FilePath.NameExt;
 
         protected override NodeCheckState SetChecked(bool check) => base.SetChecked(Helper.LogModel.RootBook.SelectFile(File, check));
     }

@@ -12,7 +12,7 @@ namespace Belvevik.LogViewer.View.Node
         #region Конструкторы
 
         public NodeQueries(Model.Base.LogDisposable owner, ContextMenuStrip menu) : base(owner, null, menu) =>
-            Node.StateImageIndex = -1;
+            Node.StateImageIndex = (int)NodeCheckState.Unknown;
 
         #endregion
 
@@ -22,7 +22,7 @@ namespace Belvevik.LogViewer.View.Node
 
         public override NodeLogType LogType => NodeLogType.Queries;
 
-        public override string Text => ((Model.Query.LogQueries)Log).Name;
+        public override string Text => Queries.Name;
 
         public override object Property => new Property.NodeQueriesPropertyView(this);
 
