@@ -12,22 +12,21 @@ namespace Belvevik.LogViewer.View
     private void OnSourcesPanelVisibleChanged(object sender, EventArgs e)
     {
       // The sender is _split.Panel1, so Visible reflects whether the sources panel is shown.
-      bool b = ((Control)sender).Visible;
-      _menuShowSource.Image = b ? Properties.Resources.side_left : Properties.Resources.side_right;
-      _menuShowSource.Text = b ? Resources.LP_HideSources : Resources.LP_ShowSources;
-      Helper.OnSourcesPanelChanged(_menuShowSource, b);
+      bool visible = ((Control)sender).Visible;
+      _menuShowSource.Image = visible ? Resources.side_left : Resources.side_right;
+      _menuShowSource.Text = visible ? Resources.LP_HideSources : Resources.LP_ShowSources;
+      Helper.OnSourcesPanelChanged(_menuShowSource, visible);
     }
 
     private static void MainForm_FormClosed(object sender, FormClosedEventArgs e)
     {
       // Every value is written back through the indexer so that Save persists the current values
       // as set through the settings setter.
-      foreach (SettingsPropertyValue _oSettingsPropertyValue in Settings.Default.PropertyValues)
-        Settings.Default[_oSettingsPropertyValue.Name] = _oSettingsPropertyValue.PropertyValue;
+      foreach (SettingsPropertyValue propertyValue in Settings.Default.PropertyValues)
+        Settings.Default[propertyValue.Name] = propertyValue.PropertyValue;
 
       Settings.Default.Save();
     }
-
 
     internal void LogAdd(string value)
     {
@@ -38,10 +37,7 @@ namespace Belvevik.LogViewer.View
         _log.Items.RemoveAt(_log.Items.Count-1);
       _log.SelectedIndex = 0;
     }
-  }
 
-  public sealed partial class MainForm
-  {
     private void CloseToolStripMenuItem_Click(object sender, EventArgs e)
     {
       Close();
