@@ -105,8 +105,8 @@ namespace Belvevik.LogViewer.View
 			get => base.Text;
 			set
 			{
-				var EnumConvert = new EnumTypeConverter(typeof(LogEventValueType));
-				var defTextName = EnumConvert.GetDisplayName(ValueType);
+				var enumConverter = new EnumTypeConverter(typeof(LogEventValueType));
+				var defTextName = enumConverter.GetDisplayName(ValueType);
 				if(string.IsNullOrWhiteSpace(value))
 				{
 					value = defTextName;
@@ -256,8 +256,8 @@ namespace Belvevik.LogViewer.View
 			if (!string.IsNullOrEmpty(value))
 			{
 				Books = new HashSet<LogBook>();
-				foreach(var plc in value.Split(';').Select(Helper.LogModel.RootBook.FindByPath).Where(book => book != null))
-					Books.Add(plc!);
+				foreach(var book in value.Split(';').Select(Helper.LogModel.RootBook.FindByPath).Where(book => book != null))
+					Books.Add(book!);
 				if(Books.Count == 0)
 					Books = null;
 			}
@@ -291,8 +291,8 @@ namespace Belvevik.LogViewer.View
 			// A null suffix means the text holds no display name, so nothing is replaced.
 			if (_suffixDefaultName == null)
 				return;
-			var EnumConvert = new EnumTypeConverter(typeof(LogEventValueType));
-			base.Text = _prefixDefaultName + EnumConvert.GetDisplayName(ValueType) + _suffixDefaultName;
+			var enumConverter = new EnumTypeConverter(typeof(LogEventValueType));
+			base.Text = _prefixDefaultName + enumConverter.GetDisplayName(ValueType) + _suffixDefaultName;
 		}
 
 		public static void UpdateText(IEnumerable<ColumnData> columns)

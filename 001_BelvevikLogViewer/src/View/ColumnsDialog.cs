@@ -48,7 +48,6 @@ namespace Belvevik.LogViewer.View
 			TreeNode ncol = new TreeNode(col.Text) { Tag = col, StateImageIndex = -1, Checked = col.Visible };
 			UpdateSources(ncol);
 			UpdateBooks(ncol);
-			// Controller nodes go in at position 0, so they come before the book nodes.
 			_tree.Nodes.Insert(_columns.IndexOf(col), ncol);
 			return ncol;
 		}
@@ -90,6 +89,7 @@ namespace Belvevik.LogViewer.View
 			}
 
 			nplcs.Checked = checkArea;
+			// Controller nodes go in at position 0, so they come before the book nodes.
 			ncol.Nodes.Insert(0, nplcs);
 		}
 
@@ -132,16 +132,16 @@ namespace Belvevik.LogViewer.View
 		{
 			// The new column is a clone of the selected column, or of the column the selected node
 			// belongs to, and goes right after it, with its DisplayIndex one higher.
-			ColumnData narc = (ColumnData) ((ColumnData)TreeRoot(_tree.SelectedNode).Tag).Clone();
-			narc.DisplayIndex++;
+			ColumnData newColumn = (ColumnData) ((ColumnData)TreeRoot(_tree.SelectedNode).Tag).Clone();
+			newColumn.DisplayIndex++;
 			// ValueType moves to the next enum value, but only if one exists. With four values,
 			// value 3 stays 3.
-			if ((int)narc.ValueType +1 < Enum.GetValues(typeof(LogEventValueType)).Length)
+			if ((int)newColumn.ValueType +1 < Enum.GetValues(typeof(LogEventValueType)).Length)
 			{
-				narc.ValueType++;
+				newColumn.ValueType++;
 			}
-			_columns.Insert(TreeRoot(_tree.SelectedNode).Index + 1, narc);
-			_tree.SelectedNode = AddTreeNodeColumn(narc);
+			_columns.Insert(TreeRoot(_tree.SelectedNode).Index + 1, newColumn);
+			_tree.SelectedNode = AddTreeNodeColumn(newColumn);
 		}
 
 		private void RemoveColumn(object sender, EventArgs e)
@@ -293,10 +293,10 @@ namespace Belvevik.LogViewer.View
 			int splitleft = _split.Panel1.Bounds.Right;
 			int splitright = _split.Panel2.Bounds.Left;
 			int left = _up.Left;
-			bool UpdLeft = false;
+			bool updateLeft = false;
 			if (splitleft + splitright != _up.Left + _up.Right)
 			{
-				UpdLeft = true;
+				updateLeft = true;
 				// This centres the buttons in the splitter gap. Panel1 right 200, Panel2 left 210
 				// and width 24 give left = (410 - 24) / 2 = 193.
 				left = (splitleft + splitright - _up.Width) / 2;
@@ -304,16 +304,16 @@ namespace Belvevik.LogViewer.View
 
 			int top = _up.Top;
 			int bottom = _down.Top;
-			bool UpdRight = false;
+			bool updateTop = false;
 			if (_split.Height != _up.Top + _down.Bottom)
 			{
-				UpdRight = true;
+				updateTop = true;
 				// The up/down pair is centred vertically and keeps its current span from _up.Top
 				// to _down.Bottom.
 				top = (_split.Height - (_down.Bottom - _up.Top)) / 2;
 				bottom = (_split.Height + (_down.Bottom - _up.Top)) / 2 - _down.Height;
 			}
-			if (UpdLeft || UpdRight)
+			if (updateLeft || updateTop)
 			{
 				_up.SetBounds(left, top, _up.Width, _up.Height);
 				_down.SetBounds(left, bottom, _down.Width, _down.Height);

@@ -134,20 +134,20 @@ namespace Belvevik.LogViewer.View
 		private ListViewItem _createItem(int row)
 		{
 			var value = Owner._values[row];
-			var lvsc = new ListViewItem.ListViewSubItem[Columns.Count];
+			var subItems = new ListViewItem.ListViewSubItem[Columns.Count];
 			foreach (ColumnData col in Columns)
 			{
 				// Sub-items are placed at col.Index, and Tag keeps that index so hot and current
 				// cells can map a sub-item back to its column.
 				var i = col.Index;
-				lvsc[i] = new ListViewItem.ListViewSubItem
+				subItems[i] = new ListViewItem.ListViewSubItem
 				{
 					Tag = i, Text = col.FormatedValue(value),
 					ForeColor = col.ForeColor(value, ForeColor),
 					BackColor = col.BackColor(value, BackColor)
 				};
 			}
-			return new ListViewItem(lvsc, -1) { UseItemStyleForSubItems = false };
+			return new ListViewItem(subItems, -1) { UseItemStyleForSubItems = false };
 		}
 
 		internal void ClearCache()
@@ -463,10 +463,10 @@ namespace Belvevik.LogViewer.View
 			if (e.ColumnIndex == 0)
 			{
 				var size = this._markImageList.ImageSize;
-				var checked_ = Owner._values[e.ItemIndex].Checked;
+				var isChecked = Owner._values[e.ItemIndex].Checked;
 				// Image choice: the hovered row shows 3 when checked and 2 when not; any other row
 				// shows 1 when checked and nothing when unchecked.
-				var indexImage = HotCell.Y == e.ItemIndex ? checked_ ? 3 : 2 : checked_ ? 1 : -1;
+				var indexImage = HotCell.Y == e.ItemIndex ? isChecked ? 3 : 2 : isChecked ? 1 : -1;
 				if (indexImage >= 0)
 					e.Graphics.DrawImage(_markImageList.Images[indexImage], rect.Left, rect.Y + (rect.Height - size.Height) / 2 + 1, size.Width, size.Height);
 

@@ -134,7 +134,7 @@ namespace Belvevik.LogViewer.View
             foreach (TabPage page in _tab.TabPages)
                 ((EventsGrid)page.Controls[0]).UpdateTextColumns();
 
-            var resources = new System.ComponentModel.ComponentResourceManager(typeof(EventsView));
+            var resources = new ComponentResourceManager(typeof(EventsView));
             resources.ApplyResources(_tools, "_tools");
             resources.ApplyResources(_toolSources, "_toolSources");
             resources.ApplyResources(_toolTools, "_toolTools");
@@ -332,8 +332,8 @@ namespace Belvevik.LogViewer.View
             // Отменяем подписку на изменения
             foreach (var plc in _plcs)
                 plc.PropertyChange -= _sourcePropertyChange;
-            foreach (var evt in _books)
-                evt.PropertyChange -= _sourcePropertyChange;
+            foreach (var book in _books)
+                book.PropertyChange -= _sourcePropertyChange;
 
             _plcs = data.Plcs;
             _books = data.Books;
@@ -341,8 +341,8 @@ namespace Belvevik.LogViewer.View
             // Подписываемся на изменения
             foreach (var plc in _plcs)
                 plc.PropertyChange += _sourcePropertyChange;
-            foreach (var evt in _books)
-                evt.PropertyChange += _sourcePropertyChange;
+            foreach (var book in _books)
+                book.PropertyChange += _sourcePropertyChange;
 
             if (InvokeRequired)
                 Invoke(new Action<LogEvent[]>(events =>
@@ -655,9 +655,6 @@ namespace Belvevik.LogViewer.View
 
         #region Tabs
 
-
-        #region Tabs
-
         /// <summary>
         /// Изменения критериев просмотра
         /// </summary>
@@ -773,7 +770,7 @@ namespace Belvevik.LogViewer.View
             var vi = (int) changed.Index;
             var events = _grid.Values;
             if (vi >= 0 && vi < events.Length && changed == events[vi])
-                _grid.InvalidateRow((int) changed.Index);
+                _grid.InvalidateRow(vi);
         }
 
         private void EventsGrid_ChangeCurrent(object sender, EventArgs e)
@@ -931,7 +928,6 @@ namespace Belvevik.LogViewer.View
             _grid.SetFont(new Font(font.FontFamily, resize));
             Settings.Default.FontSize = resize;
         }
-        #endregion
 
         /// <summary>
         /// Минимальный шрифт в таблице
