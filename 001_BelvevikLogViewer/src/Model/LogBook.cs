@@ -84,7 +84,7 @@ namespace Belvevik.LogViewer.Model
 
 				string old = _name;
 				_name = value;
-				NotifyPropertyChange("Name", PropertyChangeAction.Change, old);
+				NotifyPropertyChange(nameof(Name), PropertyChangeAction.Change, old);
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace Belvevik.LogViewer.Model
 					return;
 				string old = _mask;
 				_mask = value;
-				NotifyPropertyChange("FileMask", PropertyChangeAction.Change, old);
+				NotifyPropertyChange(nameof(FileMask), PropertyChangeAction.Change, old);
 			}
 		}
 		private bool IsEmptyMask
@@ -114,7 +114,7 @@ namespace Belvevik.LogViewer.Model
 		{
 			get
 			{
-				return Files.Count > 0 ? true : Books.Any(x => x.ExistsFiles);
+				return Files.Count > 0 || Books.Any(x => x.ExistsFiles);
 			}
 		}
 		public DateTime MinDate
@@ -227,7 +227,7 @@ namespace Belvevik.LogViewer.Model
 			Name = val;
 			FileMask = reader.GetAttribute(Resources.XmlAttributeMask);
 			base.ReadXml(reader);
-			_clearList("Books", Books);
+			_clearList(PropertyBooks, Books);
 			Books.ReadXml(reader, () => new LogBook(this));
 		}
 		public override void WriteXml(XmlWriter writer)
@@ -279,7 +279,7 @@ namespace Belvevik.LogViewer.Model
 							// IndexOf returned -1 here, and ~-1 is 0, so a new file is inserted at
 							// the front of the list.
 							Files.Insert(~index, logFile);
-							NotifyPropertyChange("Files", PropertyChangeAction.AddNew, logFile);
+							NotifyPropertyChange(nameof(Files), PropertyChangeAction.AddNew, logFile);
 						}
 					}
 				}
@@ -295,7 +295,7 @@ namespace Belvevik.LogViewer.Model
 				return false;
 
 			Files.RemoveAt(fileindex);
-			NotifyPropertyChange("Files", PropertyChangeAction.Remove, logFile);
+			NotifyPropertyChange(nameof(Files), PropertyChangeAction.Remove, logFile);
 
 			return false;
 		}
@@ -308,7 +308,7 @@ namespace Belvevik.LogViewer.Model
 				// cleared.
 				Helper.LogModel.RemoveParsedFile(null, logFile);
 				Files.RemoveAt(index);
-				NotifyPropertyChange("Files", PropertyChangeAction.Remove, logFile);
+				NotifyPropertyChange(nameof(Files), PropertyChangeAction.Remove, logFile);
 				logFile.ClearEvents();
 
 				return;
@@ -345,7 +345,7 @@ namespace Belvevik.LogViewer.Model
 
 			Books.Insert(index, book);
 
-			NotifyPropertyChange("Books", PropertyChangeAction.AddNew, book);
+			NotifyPropertyChange(PropertyBooks, PropertyChangeAction.AddNew, book);
 		}
 		public void RemoveBook(LogBook removeBook)
 		{
@@ -368,7 +368,7 @@ namespace Belvevik.LogViewer.Model
 
 		public override void Dispose()
 		{
-			_clearList("Books", Books);
+			_clearList(PropertyBooks, Books);
 
 			foreach (var file in Files)
 			{
@@ -376,9 +376,9 @@ namespace Belvevik.LogViewer.Model
 			}
 			Files.Clear();
 
-			NotifyPropertyChange("Files", PropertyChangeAction.Remove, null);
+			NotifyPropertyChange(nameof(Files), PropertyChangeAction.Remove, null);
 
-			_clearList("Books", Books);
+			_clearList(PropertyBooks, Books);
 
 			base.Dispose();
 		}

@@ -78,7 +78,7 @@ namespace Belvevik.LogViewer.Model
 
 		internal Event.LogEvent[] Events;
 
-		private LogFile.FileStates _stateFile;
+		private FileStates _stateFile;
 
 		internal readonly List<LogBook> Books = new List<LogBook>();
 
@@ -97,7 +97,7 @@ namespace Belvevik.LogViewer.Model
 				Books.Add(book);
 				// Capacity is trimmed to Count after each change so the list holds no spare slots.
 				Books.Capacity = Books.Count;
-				NotifyPropertyChange("Books", PropertyChangeAction.AddNew, book);
+				NotifyPropertyChange(nameof(Books), PropertyChangeAction.AddNew, book);
 			}
 		}
 
@@ -106,7 +106,7 @@ namespace Belvevik.LogViewer.Model
 			if (!Books.Remove(book))
 				return false;
 			Books.Capacity = Books.Count;
-			NotifyPropertyChange("Books", PropertyChangeAction.Remove, book);
+			NotifyPropertyChange(nameof(Books), PropertyChangeAction.Remove, book);
 			return true;
 		}
 
@@ -116,7 +116,7 @@ namespace Belvevik.LogViewer.Model
 				return;
 			Books.Clear();
 			Books.Capacity = 0;
-			NotifyPropertyChange("Books", PropertyChangeAction.Remove, null);
+			NotifyPropertyChange(nameof(Books), PropertyChangeAction.Remove, null);
 		}
 
 		public override string ToString()
@@ -135,8 +135,8 @@ namespace Belvevik.LogViewer.Model
 			using (var file = File.OpenRead(FilePath.FullPath))
 			{
 				var header = new byte[256];
-				var readed = file.Read(header, 0, header.Length);
-				Array.Resize(ref header, readed);
+				var read = file.Read(header, 0, header.Length);
+				Array.Resize(ref header, read);
 				
 				if (LogSafety.IsSafetyLog(header))
 				{
@@ -192,7 +192,7 @@ namespace Belvevik.LogViewer.Model
 			var offset = Plc.Offset;
 			var datetimeFound = false;
 			var strings = 0;
-			var readed = 0;
+			var read = 0;
 			var events = new List<Event.LogEvent>();
 			var dateNone = maxTime;
 			var eventPattern = new Regex(Settings.Default.EventPattern);
@@ -210,7 +210,7 @@ namespace Belvevik.LogViewer.Model
 					var line = file.ReadLine()?.TrimStart();
 					// Progress advances by the number of stream bytes consumed since the last
 					// line. Buffering makes Position jump in blocks.
-					readed += Helper.ProgressIncValue((int) file.BaseStream.Position - readed);
+					read += Helper.ProgressIncValue((int) file.BaseStream.Position - read);
 					++strings;
 
 					// пустая строка
@@ -239,14 +239,14 @@ namespace Belvevik.LogViewer.Model
 						group = eventMatch.Groups["FF"];
 						double result;
 
-						if (group.Success && double.TryParse(group.Value, NumberStyles.AllowTrailingWhite | NumberStyles.AllowDecimalPoint, cultureInfo, out result) == true)
+						if (group.Success && double.TryParse(group.Value, NumberStyles.AllowTrailingWhite | NumberStyles.AllowDecimalPoint, cultureInfo, out result))
 						{
 							// FF holds the fractional seconds, converted to ticks. Scaling by 1e8
 							// then adding 5 and dividing by 10 rounds to the nearest tick instead
 							// of truncating: "0.1234567" gives 12345670+5, then 1234567 ticks.
-							long millisecond = (long) (result * 1e7 * 10) + 5;
-							millisecond /= 10;
-							dateTime = dateTime.AddTicks(millisecond);
+							long ticks = (long) (result * 1e7 * 10) + 5;
+							ticks /= 10;
+							dateTime = dateTime.AddTicks(ticks);
 						}
 						else if (datetimeFound)
 						{
@@ -260,12 +260,10 @@ namespace Belvevik.LogViewer.Model
 						if (!datetimeFound)
 						{
 							// Запоминаем время первого события
-							var first = dateTime;
 							// The first dated event seeds the min/max range. Events added before
 							// it get this date, and their Index is set to its offset-adjusted
 							// ticks.
-							minTime = maxTime = dateNone = first;
-							firstDatetime = first;
+							minTime = maxTime = firstDatetime = dateTime;
 
 							// преобразовать к UTC события найденные до начала файла
 							dateNone = offset.UpdateDate(minTime);
@@ -324,7 +322,7 @@ namespace Belvevik.LogViewer.Model
 
 				// Reports the rest of the file length, so the total progress for the file equals
 				// its size.
-				Helper.ProgressIncValue((int) file.BaseStream.Length - readed);
+				Helper.ProgressIncValue((int) file.BaseStream.Length - read);
 
 				#endregion
 			}

@@ -79,7 +79,6 @@ namespace Belvevik.LogViewer.Model.Query
                     value = ConditionTypes[0];
                 }
                 if (value == _conditionType) { return; }
-                //
                 var old = _conditionType;
                 _conditionType = value;
                 _updatePredicate();
@@ -94,11 +93,9 @@ namespace Belvevik.LogViewer.Model.Query
                 // On object this is reference equality, so a newly boxed equal int or DateTime
                 // still counts as a change and rebuilds the predicate.
                 if (_value == value) { return; }
-                //
                 var old = _value;
                 _value = value;
                 _updatePredicate();
-                //
                 NotifyPropertyChange(nameof(Value), PropertyChangeAction.Change, old);
             }
         }
@@ -137,26 +134,25 @@ namespace Belvevik.LogViewer.Model.Query
                 case LogEventValueDataType.DateTime:
                     // An unparsable value falls back to the same defaults that UpdateValueType
                     // uses when the data type changes.
-                    value = DateTime.TryParse(s, out var x1) ? x1 : DateTime.MinValue;
+                    value = DateTime.TryParse(s, out var date) ? date : DateTime.MinValue;
                     break;
                 case LogEventValueDataType.TimeSpan:
-                    value = TimeSpan.TryParse(s, out var x2) ? x2 : TimeSpan.Zero;
+                    value = TimeSpan.TryParse(s, out var time) ? time : TimeSpan.Zero;
                     break;
                 case LogEventValueDataType.Int:
-                    value = int.TryParse(s, out var x3) ? x3 : 0;
+                    value = int.TryParse(s, out var number) ? number : 0;
                     break;
                 case LogEventValueDataType.Bool:
-                    value = bool.TryParse(s, out var x4) && x4;
+                    value = bool.TryParse(s, out var flag) && flag;
                     break;
                 case LogEventValueDataType.Priority:
-                    value = Enum.TryParse(s, out LogPriority x5) ? x5 : LogPriority.Debug;
+                    value = Enum.TryParse(s, out LogPriority priority) ? priority : LogPriority.Debug;
                     break;
                 default:
                     value = s;
                     break;
             }
             _value = value;
-            //
             Conditions.ReadXml(reader, () => new LogCondition(this));
 
             // The predicate is rebuilt only after type, condition and value are all loaded, so it
@@ -171,7 +167,6 @@ namespace Belvevik.LogViewer.Model.Query
             // A date keeps its fractions of a second in the round-trip format, which reads back in any
             // culture; a missing value is written empty.
             writer.WriteAttributeString(Resources.XmlAttributeValue, _value is DateTime date ? date.ToString("o") : _value?.ToString());
-            //
             Conditions.WriteXml(writer);
         }
 
@@ -344,7 +339,6 @@ namespace Belvevik.LogViewer.Model.Query
                 Array.Copy(t, input, j);
             }
             t = input;
-            //
             if (j > 0 && Conditions.Count > 0)
             {
                 t = await LogQuery.FilteringConditionsAsync(Conditions, input, t.Length > 100);

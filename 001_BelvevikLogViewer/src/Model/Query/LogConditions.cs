@@ -88,7 +88,6 @@ namespace Belvevik.LogViewer.Model.Query
             // has already shifted down by one.
             Conditions.Insert(to, moveCondition);
             moveCondition.Owner = this;
-            //
             GetQuery().UpdateCondition();
             // A condition taken from another query changes that query's result too.
             if (owner.GetQuery() != GetQuery())

@@ -31,7 +31,6 @@ namespace Belvevik.LogViewer.Model.Query
                     value = null;
                 }
                 if (value == _name) { return; }
-                //
                 var old = _name;
                 _name = value;
                 NotifyPropertyChange(nameof(Name), PropertyChangeAction.Change, old);
