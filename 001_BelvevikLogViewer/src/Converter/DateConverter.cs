@@ -40,14 +40,11 @@ namespace Belvevik.LogViewer.Converter
 
       public override object ConvertTo( ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType )
       {
-         DateTime? rc;
-         if ( destinationType == typeof( string ) && value is DateTime time1 )
-            rc = time1;
-         else
+         if ( destinationType != typeof( string ) || !( value is DateTime time ) )
             return base.ConvertTo( context, culture, value, destinationType );
          // MinValue is shown as an empty string, the reverse of the blank-input rule; other dates
          // use the format set in the settings.
-         return rc == DateTime.MinValue ? string.Empty : rc.Value.ToString( Settings.Default.FormatDate );
+         return time == DateTime.MinValue ? string.Empty : time.ToString( Settings.Default.FormatDate );
       }
    }
 }

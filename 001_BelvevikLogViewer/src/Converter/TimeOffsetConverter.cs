@@ -47,7 +47,7 @@ namespace Belvevik.LogViewer.Converter
         {
             if (destinationType != typeof(string)) return base.ConvertTo(context, culture, value, destinationType);
 
-            TimeSpan? time = value is TimeOffset offset ? (TimeSpan?)offset.Value : value is TimeSpan time2 ? (TimeSpan?)time2 : null;
+            TimeSpan? time = value is TimeOffset offset ? offset.Value : value is TimeSpan span ? span : null;
 
             // A zero span and an unrecognised value both give an empty string, so they look the
             // same in the grid.

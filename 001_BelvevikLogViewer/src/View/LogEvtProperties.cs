@@ -37,8 +37,6 @@ namespace Belvevik.LogViewer.View {
       [LocalizedDisplayName("LP_Row")]
       public int Row => _owner.Position;
 
-
-
       [LocalizedDisplayName("LP_ViolationOrdrer")]
       public bool ViolationOrdrer => _owner.ViolationOrder;
 
@@ -67,7 +65,7 @@ namespace Belvevik.LogViewer.View {
       /// Only LogStdEvent carries a state; every other event type shows 0.
       /// </summary>
       [LocalizedDisplayName("LP_MsgPri")]
-      public int MsgState => (_owner is LogStdEvent) ? ((LogStdEvent) _owner).State : 0;
+      public int MsgState => _owner is LogStdEvent stdEvent ? stdEvent.State : 0;
 
       [LocalizedDisplayName("LP_MsgErr")]
       public int MsgErr => _owner.Error;

@@ -22,10 +22,10 @@ namespace Belvevik.LogViewer.View {
     /// </summary>
     [LocalizedDisplayName("SafetyError")]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public ErrorData Error => (_owner is LogSafetyEvent) ? ((LogSafetyEvent) _owner).ParcedError : new ErrorData();
+    public ErrorData Error => _owner is LogSafetyEvent safetyEvent ? safetyEvent.ParcedError : new ErrorData();
 
     [LocalizedDisplayName("SafetyData")]
     [TypeConverter(typeof(HideDataStringExpandableConverter))]
-    public IDataField Data => (_owner is LogSafetyEvent) ? ((LogSafetyEvent) _owner).Data: new UndefinedData();
+    public IDataField Data => _owner is LogSafetyEvent safetyEvent ? safetyEvent.Data : new UndefinedData();
   }
 }

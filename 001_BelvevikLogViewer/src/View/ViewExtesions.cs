@@ -19,11 +19,11 @@ namespace Belvevik.LogViewer.View {
       // Reaches PropertyGrid's non-public gridView field and its MoveSplitterTo method through
       // reflection. A null grid or a member that is not found ends the call quietly, and the width
       // stays unchanged.
-      var type = grid?.GetType().GetField("gridView", BindingFlags.Instance | BindingFlags.NonPublic);
-      if(!(type?.GetValue(grid) is Control pgridView)) return;
-      var moveSplitterTo = pgridView.GetType().GetMethod("MoveSplitterTo", BindingFlags.Instance | BindingFlags.NonPublic);
+      var field = grid?.GetType().GetField("gridView", BindingFlags.Instance | BindingFlags.NonPublic);
+      if(!(field?.GetValue(grid) is Control gridView)) return;
+      var moveSplitterTo = gridView.GetType().GetMethod("MoveSplitterTo", BindingFlags.Instance | BindingFlags.NonPublic);
       if(moveSplitterTo == null) return;
-      moveSplitterTo.Invoke(pgridView, new object[] { width });
+      moveSplitterTo.Invoke(gridView, new object[] { width });
     }
 
     /// <summary>

@@ -16,9 +16,9 @@ namespace Belvevik.LogViewer.View.Property
 	{
 		private readonly NodeCondition _owner;
 
-		internal NodeConditionDatePropertyView(NodeCondition query)
+		internal NodeConditionDatePropertyView(NodeCondition owner)
 		{
-			_owner = query;
+			_owner = owner;
 		}
 
 		[LocalizedDisplayName("LP_Name")]

@@ -14,9 +14,9 @@ namespace Belvevik.LogViewer.View.Property
 	{
 		private readonly NodeCondition _owner;
 
-		internal NodeConditionTimePropertyView(NodeCondition query)
+		internal NodeConditionTimePropertyView(NodeCondition owner)
 		{
-			_owner = query;
+			_owner = owner;
 		}
 
 		[LocalizedDisplayName("LP_Name")]
