@@ -59,8 +59,8 @@ namespace Belvevik.LogViewer
         {
             // Inner exception goes on its own line only when present, so no trailing blank line
             // otherwise.
-            var strInnerException = exception.InnerException == null ? string.Empty : $"\n{exception.InnerException}";
-            MessageBox.Show($"{exception.Message}\n{exception.StackTrace}{strInnerException}", "Exception", MessageBoxButtons.OK,
+            var innerException = exception.InnerException == null ? string.Empty : $"\n{exception.InnerException}";
+            MessageBox.Show($"{exception.Message}\n{exception.StackTrace}{innerException}", "Exception", MessageBoxButtons.OK,
                 MessageBoxIcon.Hand);
         }
         public static int ProgressIncMaximum(int value) => _form.Progress.IncMaximum(value);

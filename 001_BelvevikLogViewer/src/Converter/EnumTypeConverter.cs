@@ -40,7 +40,7 @@ namespace Belvevik.LogViewer.Converter
 
         #endregion
 
-        #region ■private static
+        #region ■Private methods
 
         private void _initialize()
         {

@@ -558,7 +558,7 @@ namespace Belvevik.LogViewer.View
 			var topIndex = _grid.TopItem.Index;
 
 			if (topIndex != y)
-				return topIndex < y ? _grid.Items[y].Bounds.Bottom <= _grid.ClientRectangle.Bottom : false;
+				return topIndex < y && _grid.Items[y].Bounds.Bottom <= _grid.ClientRectangle.Bottom;
 
 			return true;
 		}

@@ -207,14 +207,14 @@ namespace Belvevik.LogViewer.View
                 }
 
                 // Расчет временного расстояние
-                var td = Math.Abs((evt.DateWithOffset - lastSelTime).Ticks);
+                var eventDistance = Math.Abs((evt.DateWithOffset - lastSelTime).Ticks);
 
                 // A strict comparison keeps the earliest of several rows that are equally close in
                 // time.
-                if (distance > td)
+                if (distance > eventDistance)
                 {
                     // Это событие ближе, чем предыдущие
-                    distance = td;
+                    distance = eventDistance;
                     index = i;
                 }
             }
@@ -444,26 +444,26 @@ namespace Belvevik.LogViewer.View
             if (cur.X >= 0)
             {
                 object value = ActiveGrid.Value(cur.X, cur.Y);
-                if (value is DateTime td)
-                    curValue = td;
+                if (value is DateTime date)
+                    curValue = date;
             }
 
             var contValue = DateTime.MinValue;
             if (_contextCellAddress.X >= 0)
             {
                 object value = ActiveGrid.Value(_contextCellAddress.X, _contextCellAddress.Y);
-                if (value is DateTime td)
-                    contValue = td;
+                if (value is DateTime date)
+                    contValue = date;
             }
 
             _menuOffset.Tag = null;
             if (curValue != DateTime.MinValue && contValue != DateTime.MinValue)
             {
                 _menuOffset.Enabled = true;
-                var ts = curValue - contValue;
+                var offset = curValue - contValue;
                 var plc = ActiveGrid.Value(_contextCellAddress.Y).File.Plc;
-                _menuOffset.Tag = (ts, plc);
-                _menuOffset.Text = $"{Properties.Resources.LP_SetOffset} {ts} {Properties.Resources.LP_SetOffsetTo} {plc.Name}";
+                _menuOffset.Tag = (offset, plc);
+                _menuOffset.Text = $"{Properties.Resources.LP_SetOffset} {offset} {Properties.Resources.LP_SetOffsetTo} {plc.Name}";
             }
             else
             {
@@ -473,9 +473,9 @@ namespace Belvevik.LogViewer.View
 
             if (contValue != DateTime.MinValue)
             {
-                var bp = (DateTime) ActiveGrid.Values[_contextCellAddress.Y][LogEventValueType.Date];
-                _menuBasePoint.Tag = bp;
-                _menuBasePoint.Text = Properties.Resources.LP_SetBasePoint + " " + string.Format(Properties.Settings.Default.ColumnFormatDate, bp);
+                var basePoint = (DateTime) ActiveGrid.Values[_contextCellAddress.Y][LogEventValueType.Date];
+                _menuBasePoint.Tag = basePoint;
+                _menuBasePoint.Text = Properties.Resources.LP_SetBasePoint + " " + string.Format(Properties.Settings.Default.ColumnFormatDate, basePoint);
                 _menuBasePoint.Enabled = true;
             }
             else

@@ -271,7 +271,7 @@ namespace Belvevik.LogViewer.Model.Query
             // 25000 events reserve 3 units.
             Helper.ProgressIncMaximum((input.Length + ProgressStep - 1) / ProgressStep);
             // ReSharper disable once SuggestBaseTypeForParameter
-            var t = new LogEvent[input.Length];
+            var found = new LogEvent[input.Length];
             int j = 0;
             // String predicates depend only on the field value, so each distinct text is evaluated
             // once and its result is reused from hsTrue or hsFalse.
@@ -292,23 +292,23 @@ namespace Belvevik.LogViewer.Model.Query
                         }
                     }
                     var e = input[i];
-                    var k = (string) e[_valueType];
-                    if (hsFalse.Contains(k))
+                    var text = (string) e[_valueType];
+                    if (hsFalse.Contains(text))
                     {
                         continue;
                     }
-                    if (hsTrue.Contains(k))
+                    if (hsTrue.Contains(text))
                     {
-                        t[j++] = e;
+                        found[j++] = e;
                         continue;
                     }
                     if (!_isValue(e))
                     {
-                        hsFalse.Add(k);
+                        hsFalse.Add(text);
                         continue;
                     }
-                    t[j++] = e;
-                    hsTrue.Add(k);
+                    found[j++] = e;
+                    hsTrue.Add(text);
                 }
             }
             else
@@ -329,21 +329,21 @@ namespace Belvevik.LogViewer.Model.Query
                     {
                         continue;
                     }
-                    t[j++] = e;
+                    found[j++] = e;
                 }
             }
             // ReSharper disable once InvertIf
             if (j < input.Length)
             {
                 input = new LogEvent[j];
-                Array.Copy(t, input, j);
+                Array.Copy(found, input, j);
             }
-            t = input;
+            found = input;
             if (j > 0 && Conditions.Count > 0)
             {
-                t = await LogQuery.FilteringConditionsAsync(Conditions, input, t.Length > 100);
+                found = await LogQuery.FilteringConditionsAsync(Conditions, input, found.Length > 100);
             }
-            return t;
+            return found;
         }
 
         /// <summary>
