@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Event;
 using Belvevik.LogViewer.Model.Event.Safety;
-using Belvevik.LogViewer.View;
 
 namespace Belvevik.LogViewer.Services {
 	public static class LogEventHelper {

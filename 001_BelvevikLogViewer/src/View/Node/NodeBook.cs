@@ -1,6 +1,5 @@
 using Belvevik.LogViewer.Model;
 using Belvevik.LogViewer.Model.Base;
-using Belvevik.LogViewer.View;
 using Belvevik.LogViewer.View.Property;
 using System;
 using System.Windows.Forms;
