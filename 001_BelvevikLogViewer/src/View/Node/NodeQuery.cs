@@ -89,11 +89,11 @@ namespace Belvevik.LogViewer.View.Node {
 
 		protected override void OnPropertyChange (object sender, PropertyChangeEventArgs eventArgs) {
 			switch (eventArgs.PropertyName) {
-			case "Conditions":
+			case LogCondition.PropertyConditions:
 				UpdateTree (eventArgs, Query.Conditions, condition => CreateCondition ((LogCondition) condition));
 				break;
-			case "UpdateCondition":
-			case "UpdateEvents":
+			case nameof (LogQuery.UpdateCondition):
+			case nameof (LogQuery.UpdateEvents):
 				// Model updates may arrive off the UI thread; tree nodes must be touched only on
 				// the thread that owns the TreeView.
 				if (Node.TreeView.InvokeRequired)
