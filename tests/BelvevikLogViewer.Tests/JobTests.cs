@@ -69,11 +69,18 @@ namespace BelvevikLogViewer.Tests
             });
             Assert.Equal(("2.4.1", "Dio (0x0002)"), (view.Safety.PlsStatus.FirmwareVersion, view.Safety.ModuleType));
 
+            // A pick from the drop-down is set through the grid's own entry, and the grid raises the re-decode.
             _viewer.Ui(() =>
             {
-                view.Safety.ModuleType = "Cpu";
-                ViewerFixture.Call(_viewer.Form.LogsView, "_prop_PropertyValueChanged", null,
-                    new PropertyValueChangedEventArgs(new ChangedItem("ModuleType"), "Dio"));
+                GridItem Find(GridItem item) => item.Label == "ModuleType" ? item
+                    : item.GridItems.Cast<GridItem>().Select(Find).FirstOrDefault(found => found != null);
+                var grid = ViewerFixture.Field<PropertyGrid>(_viewer.Form.LogsView, "_prop");
+                var root = grid.SelectedGridItem;
+                while (root.Parent != null)
+                    root = root.Parent;
+                var entry = grid.SelectedGridItem = Find(root);
+                var cpu = entry.PropertyDescriptor.Converter.GetStandardValues().Cast<string>().First(v => v.StartsWith("Cpu"));
+                entry.GetType().GetMethod("SetValue", new[] { typeof(object), typeof(string).MakeByRefType() }).Invoke(entry, new object[] { cpu, null });
             });
             _viewer.WaitFor(() => !ViewerFixture.Field<LogEventsDescription>(Helper.LogModel, "_indexedEvents").Events.Contains(events[4]));
             Assert.Equal(("Channel states", "Channel mask"), ((string)events[4].Data[0].Key, (string)((LogSafetyEvent)_viewer.Events(5)[4]).Data[0].Key));
@@ -148,18 +155,6 @@ namespace BelvevikLogViewer.Tests
             Assert.True(path.SetPathValue(LogPath.PathType.Name, "StdLogger"));
             Assert.True(path.SetPathValue(LogPath.PathType.Date, "20261215"));
             Assert.Equal("/var/log/plc/StdLogger_20261215.log", path.FullPath);
-        }
-
-        private sealed class ChangedItem : GridItem
-        {
-            public ChangedItem(string label) => Label = label;
-            public override string Label { get; }
-            public override GridItemCollection GridItems => null;
-            public override GridItemType GridItemType => GridItemType.Property;
-            public override GridItem Parent => null;
-            public override System.ComponentModel.PropertyDescriptor PropertyDescriptor => null;
-            public override object Value => null;
-            public override bool Select() => false;
         }
     }
 }

@@ -4,8 +4,8 @@ using System.Linq;
 namespace Belvevik.LogViewer.View.Property
 {
 	/// <summary>
-	/// Restricts the grid to a drop-down of known safety module names; typed values outside the
-	/// list are refused.
+	/// Restricts the grid to a drop-down of known safety modules, each named as the property reads it
+	/// back; typed values outside the list are refused.
 	/// </summary>
 	public class SafetyModuleTypeConverter : TypeConverter
 	{
@@ -22,7 +22,7 @@ namespace Belvevik.LogViewer.View.Property
 		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
 			return new StandardValuesCollection(
-				SafetyLog.Model.FileSystem.SafetyFileSystem.Modules.Select(x => x.Value).ToArray()
+				SafetyLog.Model.FileSystem.SafetyFileSystem.Modules.Select(SafetyModuleTypePropertyView.Text).ToArray()
 				);
 		}
 	}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Belvevik.LogViewer.Model.Event.Safety;
@@ -20,11 +21,16 @@ namespace Belvevik.LogViewer.View.Property
 
 		public string ModuleType
 		{
-			// Example display: a module with key 26 renders its name followed by "(0x001A)".
-			get => $"{_safety.ModuleId.Value} (0x{_safety.ModuleId.Key:X4})";
-			// The value must match a module name exactly, or First throws
+			get => Text(_safety.ModuleId);
+			// The value must match a module's text exactly, or First throws
 			// InvalidOperationException.
-			set => _safety.ModuleId = SafetyFileSystem.Modules.First(m => m.Value == value);
+			set => _safety.ModuleId = SafetyFileSystem.Modules.First(m => Text(m) == value);
 		}
+
+		/// <summary>
+		/// The module's name followed by its key, e.g. key 26 renders "(0x001A)"; the grid lists and
+		/// reads back modules in this form.
+		/// </summary>
+		public static string Text(KeyValuePair<long, string> module) => $"{module.Value} (0x{module.Key:X4})";
 	}
 }
